@@ -1,0 +1,5 @@
+namespace DevExpress.XamarinForms.Editors.Internal {
+	interface IPlatformCultureService {
+		bool Is24HourFormatCulture { get; }
+	};
+}

@@ -1,0 +1,7 @@
+namespace DevExpress.XamarinForms.Editors {
+	enum CheckEditIconType {
+		Checked,
+		Unchecked,
+		Indeterminate
+	}
+}

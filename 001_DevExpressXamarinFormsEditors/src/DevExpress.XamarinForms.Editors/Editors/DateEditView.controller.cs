@@ -1,0 +1,6 @@
+namespace DevExpress.XamarinForms.Editors {
+	interface IDateEditController : IEditController {
+		bool SendDateIconClicked();
+		bool HasDateIconClickedHandler { get; }
+	}
+}

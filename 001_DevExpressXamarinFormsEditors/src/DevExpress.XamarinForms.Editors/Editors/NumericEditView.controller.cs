@@ -1,0 +1,6 @@
+namespace DevExpress.XamarinForms.Editors {
+	interface INumericEditController : IEditController {
+		bool SendUpIconClicked();
+		bool SendDownIconClicked();
+	}
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.XamarinForms.Editors {
+	interface ITimeEditController : IEditController {
+		bool SendTimeIconClicked();
+		bool HasTimeIconClickedHandler { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.XamarinForms.Editors {
+    public class AutoCompleteEditTextChangedEventArgs {
+        public AutoCompleteEditTextChangeReason Reason { get; }
+        internal AutoCompleteEditTextChangedEventArgs(AutoCompleteEditTextChangeReason reason) {
+            Reason = reason;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DevExpress.XamarinForms.Editors.Themes {
+    [XamlFilePath("Themes/StylesCore.xaml")]
+    public partial class StylesCore : ResourceDictionary {
+        public StylesCore() {
+            InitializeComponent();
+        }
+    }
+}
