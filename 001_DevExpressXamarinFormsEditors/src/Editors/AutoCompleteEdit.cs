@@ -14,31 +14,31 @@ namespace DevExpress.XamarinForms.Editors {
                 .WhenChanged(t => t.OnItemsSourceProviderChanged())
                 .AsProperty();
 
-        public static readonly BindableProperty TextProperty = BindingUtils.Instance.CreateBindableProperty(t => t.Text, null, BindingMode.TwoWay);
-        public static readonly BindableProperty NoSuggestionsTextProperty = BindingUtils.Instance.CreateBindableProperty(t => t.NoSuggestionsText, null, BindingMode.TwoWay);
-        public static readonly BindableProperty IsLoadingInProgressProperty = BindingUtils.Instance.CreateBindableProperty(t => t.IsLoadingInProgress, false, BindingMode.OneWay);
+        public static readonly BindableProperty TextProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.Text, null, BindingMode.TwoWay);
+        public static readonly BindableProperty NoSuggestionsTextProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.NoSuggestionsText, null, BindingMode.TwoWay);
+        public static readonly BindableProperty IsLoadingInProgressProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.IsLoadingInProgress, false, BindingMode.OneWay);
         public static readonly BindableProperty LoadingProgressModeProperty =
             BindableRegistrar<AutoCompleteEdit>.Register(t => t.LoadingProgressMode).WithDefaultValue(LoadingProgressMode.Auto).AsProperty();
 
         internal static readonly BindablePropertyKey ChosenSuggestionPropertyKey = BindableRegistrar<AutoCompleteEdit>.Register(t => t.ChosenSuggestion).AsReadOnlyProperty();
         public static readonly BindableProperty ChosenSuggestionProperty = ChosenSuggestionPropertyKey.BindableProperty;
-        public static readonly BindableProperty CursorPositionProperty = BindingUtils.Instance.CreateBindableProperty(t => t.CursorPosition, 0, BindingMode.OneWay);
+        public static readonly BindableProperty CursorPositionProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.CursorPosition, 0, BindingMode.OneWay);
         public static readonly BindableProperty SelectionStartProperty = BindableRegistrar<AutoCompleteEdit>.Register(t => t.SelectionStart).WithDefaultValue(0).AsProperty();
         public static readonly BindableProperty SelectionLengthProperty = BindableRegistrar<AutoCompleteEdit>.Register(t => t.SelectionLength).WithDefaultValue(0).AsProperty();
         public static readonly BindableProperty SubmitIconProperty = builder.Create(t => t.SubmitIcon)
             .WithDefaultValue(null).WhenChanged((e, o, n) => e.OnIconChanged(o, n, e.OnSubmitIconPropertyChanged))
             .AsProperty();
 
-        public static readonly BindableProperty SubmitIconVisibilityProperty = BindingUtils.Instance.CreateBindableProperty(t => t.SubmitIconVisibility, IconVisibility.Auto, BindingMode.OneWay);
+        public static readonly BindableProperty SubmitIconVisibilityProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.SubmitIconVisibility, IconVisibility.Auto, BindingMode.OneWay);
         public static readonly BindableProperty SubmitIconColorProperty = BindableRegistrar<AutoCompleteEdit>.Register(t => t.SubmitIconColor).WithDefaultValue(new Color(double.NaN)).AsProperty();
         public static readonly BindableProperty WaitIndicatorColorProperty =
             BindableRegistrar<AutoCompleteEdit>.Register(t => t.WaitIndicatorColor)
                 .AsProperty();
-        public static readonly BindableProperty TextChangedCommandProperty = BindingUtils.Instance.CreateBindableProperty(t => t.TextChangedCommand, null, BindingMode.OneWay);
-        public static readonly BindableProperty SuggestionChosenCommandProperty = BindingUtils.Instance.CreateBindableProperty(t => t.SuggestionChosenCommand, null, BindingMode.OneWay);
-        public static readonly BindableProperty SuggestionChosenCommandParameterProperty = BindingUtils.Instance.CreateBindableProperty(t => t.SuggestionChosenCommandParameter, null, BindingMode.OneWay);
-        public static readonly BindableProperty QuerySubmittedCommandProperty = BindingUtils.Instance.CreateBindableProperty(t => t.QuerySubmittedCommand, null, BindingMode.OneWay);
-        public static readonly BindableProperty QuerySubmittedCommandParameterProperty = BindingUtils.Instance.CreateBindableProperty(t => t.QuerySubmittedCommandParameter, null, BindingMode.OneWay);
+        public static readonly BindableProperty TextChangedCommandProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.TextChangedCommand, null, BindingMode.OneWay);
+        public static readonly BindableProperty SuggestionChosenCommandProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.SuggestionChosenCommand, null, BindingMode.OneWay);
+        public static readonly BindableProperty SuggestionChosenCommandParameterProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.SuggestionChosenCommandParameter, null, BindingMode.OneWay);
+        public static readonly BindableProperty QuerySubmittedCommandProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.QuerySubmittedCommand, null, BindingMode.OneWay);
+        public static readonly BindableProperty QuerySubmittedCommandParameterProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.QuerySubmittedCommandParameter, null, BindingMode.OneWay);
 
         public AutoCompleteEdit() {
             SetValueFromRenderer(ReturnTypeProperty, ReturnType.Search);

@@ -173,7 +173,7 @@ namespace pelrevan
 
         private void GetServerHostName()
         {
-            var client = new RestClient("https://files.example/mobilecors/nrtkserverhostname.txt");
+            var client = new RestClient(App.Address("https://files.example/mobilecors/nrtkserverhostname.txt"));
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
@@ -182,7 +182,7 @@ namespace pelrevan
 
         private void GetInacorsSRGI()
         {
-            var client = new RestClient("https://files.example/mobilecors/inacorssrgi.csv");
+            var client = new RestClient(App.Address("https://files.example/mobilecors/inacorssrgi.csv"));
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
@@ -222,7 +222,7 @@ namespace pelrevan
         public void GetSites()
         {
             App.Login();
-            var client = new RestClient("https://rtkserver.example/SBC/API/");
+            var client = new RestClient(App.Address("https://rtkserver.example/SBC/API/"));
             var request = new RestRequest("sites", Method.GET);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("X-SBC-Auth", App.Token);
@@ -342,7 +342,7 @@ namespace pelrevan
         public void FindSites()
         {
             App.Login();
-            var client = new RestClient("https://rtkserver.example/SBC/API/");
+            var client = new RestClient(App.Address("https://rtkserver.example/SBC/API/"));
             var request = new RestRequest("sites", Method.GET);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("X-SBC-Auth", App.Token);

@@ -76,7 +76,7 @@ namespace pelrevan
 
         private void GetServerHostName()
         {
-            var client = new RestClient("https://geodata.example/mobilecors/nrtkserverhostname.txt");
+            var client = new RestClient(App.Address("https://geodata.example/mobilecors/nrtkserverhostname.txt"));
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
@@ -85,7 +85,7 @@ namespace pelrevan
 
         private void GetInacorsSRGI()
         {
-            var client = new RestClient("https://geodata.example/mobilecors/inacorssrgi.csv");
+            var client = new RestClient(App.Address("https://geodata.example/mobilecors/inacorssrgi.csv"));
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);

@@ -91,6 +91,7 @@ namespace DevExpress.XamarinForms.DataForm {
             itemsCollection = new DataFormItemsCollection(this);
             groupsCollection = new DataFormGroupsCollection();
             DefaultThemeStyle = new DataFormStyle(this);
+            SetNativeForm(new ManagedDataForm(this));
         }
 
         public object DataObject {

@@ -3,6 +3,7 @@ using DevExpress.XamarinForms.Core.Internal;
 using DevExpress.XamarinForms.Core.Native;
 using DevExpress.XamarinForms.Core.Themes;
 using DevExpress.XamarinForms.Core.Utils;
+using DevExpress.XamarinForms.Editors.Internal;
 using DevExpress.XamarinForms.Editors.Themes;
 using System;
 using System.Collections;

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace pelrevan
+{
+    public class CloseApp : ContentPage
+    {
+        public CloseApp()
+        {
+            App.currentPage = "CloseApp";
+            App.Token = null;
+            Application.Current.Quit();
+        }
+    }
+}

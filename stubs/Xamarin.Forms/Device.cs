@@ -1,0 +1,141 @@
+// Stand-in for Xamarin.Forms (not served): Device (real timers; the "main thread" is whatever thread calls),
+// DependencyService and Command. Device.RuntimePlatform is "Android" unless the host sets Device.RuntimePlatform.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Input;
+
+namespace Xamarin.Forms
+{
+    public static partial class Device
+    {
+        public const string iOS = "iOS";
+        public const string Android = "Android";
+        public const string UWP = "UWP";
+
+        public static string RuntimePlatform { get; set; } = Android;
+        public static bool IsInvokeRequired => false;
+
+        /// <summary>Runs the action at once on the calling thread.</summary>
+        public static void BeginInvokeOnMainThread(Action action) => action();
+
+        /// <summary>Calls callback every interval on a System.Threading.Timer (a pool thread) until it returns false.</summary>
+        public static void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ =>
+            {
+                bool again;
+                try
+                {
+                    again = callback();
+                }
+                catch (Exception)
+                {
+                    again = false;
+                }
+                if (again)
+                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                else
+                    timer.Dispose();
+            }, null, Timeout.Infinite, Timeout.Infinite);
+            timer.Change(interval, Timeout.InfiniteTimeSpan);
+        }
+
+        public static partial class Styles
+        {
+            public const string TitleStyleKey = "TitleStyle";
+            public const string SubtitleStyleKey = "SubtitleStyle";
+            public const string BodyStyleKey = "BodyStyle";
+            public const string ListItemTextStyleKey = "ListItemTextStyle";
+            public const string ListItemDetailTextStyleKey = "ListItemDetailTextStyle";
+            public const string CaptionStyleKey = "CaptionStyle";
+
+            // the platform's own resources, looked up after the application's
+            internal static readonly ResourceDictionary SystemResources = new ResourceDictionary
+            {
+                { TitleStyleKey, LabelStyle(NamedSize.Title) },
+                { SubtitleStyleKey, LabelStyle(NamedSize.Subtitle) },
+                { BodyStyleKey, LabelStyle(NamedSize.Body) },
+                { CaptionStyleKey, LabelStyle(NamedSize.Caption) },
+                { ListItemTextStyleKey, LabelStyle(NamedSize.Default) },
+                { ListItemDetailTextStyleKey, LabelStyle(NamedSize.Small) },
+            };
+
+
+            static Style LabelStyle(NamedSize size)
+                => new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = GetNamedSize(size, typeof(Label)) } } };
+        }
+    }
+
+    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
+
+    public static partial class DependencyService
+    {
+        static readonly object s_lock = new object();
+        static readonly List<Type> s_types = new List<Type>();
+        static readonly Dictionary<Type, object> s_instances = new Dictionary<Type, object>();
+
+        public static void Register<T>() where T : class => Register(typeof(T));
+
+        public static void Register<T, TImpl>() where T : class where TImpl : class, T
+        {
+            lock (s_lock)
+            {
+                s_types.Insert(0, typeof(TImpl));
+            }
+        }
+
+        static void Register(Type type)
+        {
+            lock (s_lock)
+            {
+                if (!s_types.Contains(type))
+                    s_types.Insert(0, type);
+            }
+        }
+
+        /// <summary>The registered implementation of T (one instance, or a new one), or null.</summary>
+        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        {
+            lock (s_lock)
+            {
+                Type impl = s_types.Find(t => typeof(T).IsAssignableFrom(t));
+                if (impl == null)
+                    return null;
+                if (fetchTarget == DependencyFetchTarget.NewInstance)
+                    return (T)Activator.CreateInstance(impl);
+                if (!s_instances.TryGetValue(impl, out object instance))
+                    s_instances[impl] = instance = Activator.CreateInstance(impl);
+                return (T)instance;
+            }
+        }
+    }
+
+    public partial class Command : ICommand
+    {
+        readonly Action<object> _execute;
+        readonly Func<object, bool> _canExecute;
+
+        public Command(Action<object> execute)
+        {
+            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+        }
+
+        public Command(Action execute) : this(execute == null ? null : (Action<object>)(o => execute())) { }
+
+        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute)
+        {
+            _canExecute = canExecute ?? throw new ArgumentNullException(nameof(canExecute));
+        }
+
+        public Command(Action execute, Func<bool> canExecute)
+            : this(execute == null ? null : (Action<object>)(o => execute()), canExecute == null ? null : (Func<object, bool>)(o => canExecute())) { }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public void Execute(object parameter) => _execute(parameter);
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+}

@@ -1,0 +1,188 @@
+// Stand-in for Xamarin.Forms (not served): the element tree (Parent, LogicalChildren), names, dynamic resources.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms
+{
+    public abstract partial class Element : BindableObject
+    {
+        static readonly ReadOnlyCollection<Element> s_empty = new ReadOnlyCollection<Element>(new Element[0]);
+        public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create(nameof(AutomationId), typeof(string), typeof(Element), null);
+
+        Element _parent;
+
+        public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
+
+
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public ReadOnlyCollection<Element> LogicalChildren => new ReadOnlyCollection<Element>(new List<Element>(LogicalChildrenInternal));
+
+        internal virtual IEnumerable<Element> LogicalChildrenInternal => s_empty;
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public Element RealParent => _parent;
+
+        public Element Parent
+        {
+            get => _parent;
+            set
+            {
+                if (_parent == value)
+                    return;
+                OnPropertyChanging();
+                _parent = value;
+                if (_parent != null)
+                    SetInheritedBindingContext(this, _parent.BindingContext);
+                else
+                    SetInheritedBindingContext(this, null);
+                OnParentSet();
+                ApplyResourcesDown();
+                OnPropertyChanged();
+            }
+        }
+
+        protected virtual void OnParentSet() { }
+
+        protected virtual void OnChildAdded(Element child) => child.Parent = this;
+
+        protected virtual void OnChildRemoved(Element child) => child.Parent = null;
+
+        public IEnumerable<Element> Descendants()
+        {
+            var queue = new Queue<Element>(LogicalChildrenInternal);
+            while (queue.Count > 0)
+            {
+                Element e = queue.Dequeue();
+                yield return e;
+                foreach (Element c in e.LogicalChildrenInternal)
+                    queue.Enqueue(c);
+            }
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            foreach (Element child in LogicalChildrenInternal)
+                SetChildInheritedBindingContext(child, BindingContext);
+            base.OnBindingContextChanged();
+        }
+
+        protected virtual void SetChildInheritedBindingContext(Element child, object context) => SetInheritedBindingContext(child, context);
+
+        public object FindByName(string name)
+        {
+            for (Element e = this; e != null; e = e._parent)
+            {
+                INameScope scope = NameScope.GetNameScope(e);
+                if (scope != null)
+                    return scope.FindByName(name);
+            }
+            return null;
+        }
+
+        // ---- dynamic resources ----
+
+        public void SetDynamicResource(BindableProperty property, string key)
+        {
+            Context context = GetOrCreateContext(property);
+            if (context.Binding != null)
+                RemoveBinding(property);
+            context.DynamicResourceKey = key;
+            ApplyDynamicResource(property, key);
+        }
+
+        public void RemoveDynamicResource(BindableProperty property)
+        {
+            if (TryGetContext(property, out Context context))
+                context.DynamicResourceKey = null;
+        }
+
+        void ApplyDynamicResource(BindableProperty property, string key)
+        {
+            if (!TryFindResource(key, out object value))
+                return;
+            Context context = GetOrCreateContext(property);
+            SetValueCore(property, value, clearOneWay: false, clearDynamic: false, fromStyle: false, fromBinding: true);
+            context.DynamicResourceKey = key;
+        }
+
+        /// <summary>Looks a resource up from this element to the root, then the application's resources.</summary>
+        internal bool TryFindResource(string key, out object value)
+        {
+            for (Element e = this; e != null; e = e._parent)
+                if (e is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out value))
+                    return true;
+            Application app = Application.Current;
+            if (app != null && app.IsResourcesCreated && app.Resources.TryGetValue(key, out value))
+                return true;
+            return Device.Styles.SystemResources.TryGetValue(key, out value);
+        }
+
+        /// <summary>Re-reads the dynamic resources (and implicit styles) of this element and every descendant.</summary>
+        internal void ApplyResourcesDown()
+        {
+            ApplyOwnResources();
+            foreach (Element e in Descendants())
+                e.ApplyOwnResources();
+        }
+
+        internal virtual void ApplyOwnResources()
+        {
+            foreach (var pair in DynamicResources())
+                ApplyDynamicResource(pair.Key, pair.Value);
+        }
+
+        List<KeyValuePair<BindableProperty, string>> DynamicResources()
+        {
+            var list = new List<KeyValuePair<BindableProperty, string>>();
+            foreach (var pair in AllContexts())
+                if (pair.Value.DynamicResourceKey != null)
+                    list.Add(new KeyValuePair<BindableProperty, string>(pair.Key, pair.Value.DynamicResourceKey));
+            return list;
+        }
+    }
+
+    public static partial class NameScopeExtensions
+    {
+        public static T FindByName<T>(this Element element, string name) => (T)element.FindByName(name);
+    }
+
+    public partial interface IResourcesProvider
+    {
+        bool IsResourcesCreated { get; }
+        ResourceDictionary Resources { get; set; }
+    }
+}
+
+namespace Xamarin.Forms.Internals
+{
+    public partial interface INameScope
+    {
+        object FindByName(string name);
+        void RegisterName(string name, object scopedElement);
+        void UnregisterName(string name);
+    }
+
+    public partial class NameScope : INameScope
+    {
+        public static readonly BindableProperty NameScopeProperty = BindableProperty.CreateAttached("NameScope", typeof(INameScope), typeof(NameScope), null);
+        readonly Dictionary<string, object> _names = new Dictionary<string, object>();
+
+        public object FindByName(string name) => _names.TryGetValue(name, out object o) ? o : null;
+
+        public void RegisterName(string name, object scopedElement)
+        {
+            if (_names.ContainsKey(name))
+                throw new ArgumentException($"An element with the name \"{name}\" already exists in this NameScope");
+            _names[name] = scopedElement;
+        }
+
+        public void UnregisterName(string name) => _names.Remove(name);
+
+        public static INameScope GetNameScope(BindableObject bindable) => (INameScope)bindable.GetValue(NameScopeProperty);
+        public static void SetNameScope(BindableObject bindable, INameScope value) => bindable.SetValue(NameScopeProperty, value);
+    }
+}
