@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XamarinForms.DataForm.Validation;
 using DevExpress.XamarinForms.Editors;
+using DevExpress.XamarinForms.Editors.NativeImplementation;
 using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.DataForm {
@@ -86,8 +87,10 @@ namespace DevExpress.XamarinForms.DataForm {
                 if(!isResetting && e.PropertyName == item.GetEditorValueProperty()?.PropertyName)
                     OnEditorChanged(item, CommitMode.PropertyChanged);
             };
-            if(item.InnerEditor != null)
-                item.InnerEditor.Unfocused += (s, e) => OnEditorChanged(item, CommitMode.LostFocus);
+            if(item.InnerEditor is View editor) {
+                EditorRenderer.Get(editor);
+                editor.Unfocused += (s, e) => OnEditorChanged(item, CommitMode.LostFocus);
+            }
             ResetValue(item);
         }
         void OnEditorChanged(DataFormItem item, CommitMode mode) {

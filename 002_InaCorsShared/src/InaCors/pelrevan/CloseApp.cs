@@ -6,7 +6,6 @@ namespace pelrevan
     {
         public CloseApp()
         {
-            App.currentPage = "CloseApp";
             App.Token = null;
             Application.Current.Quit();
         }

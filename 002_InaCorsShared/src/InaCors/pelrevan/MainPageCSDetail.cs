@@ -7,7 +7,6 @@ namespace pelrevan
         public MainPageCSDetail()
         {
             Title = "Home";
-            App.currentPage = "Home";
             Content = new StackLayout
             {
                 Children =

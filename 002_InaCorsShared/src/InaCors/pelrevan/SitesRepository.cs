@@ -27,7 +27,7 @@ namespace pelrevan
             var client = new RestClient(App.Address("https://rtkserver.example/SBC/API/"));
             var request = new RestRequest("sites", Method.GET);
             request.AddHeader("Content-Type", "application/json");
-            request.AddHeader("X-SBC-Auth", App.Token ?? "");
+            request.AddHeader("X-SBC-Auth", App.Token);
             IRestResponse<SiteResponse> response = client.Execute<SiteResponse>(request);
 
             var sites = new ObservableCollection<SiteRecord>();
