@@ -121,6 +121,35 @@ namespace Xamarin.Forms
             return Device.Styles.SystemResources.TryGetValue(key, out value);
         }
 
+        // The resources of an IResourcesProvider (VisualElement, Application).
+        internal ResourceDictionary ResourcesCore { get; private set; }
+
+        internal ResourceDictionary GetResources()
+        {
+            if (ResourcesCore == null)
+            {
+                ResourcesCore = new ResourceDictionary();
+                ResourcesCore.ValuesChanged += OnResourcesChanged;
+            }
+            return ResourcesCore;
+        }
+
+        internal void SetResources(ResourceDictionary value)
+        {
+            if (ResourcesCore == value)
+                return;
+            OnPropertyChanging(nameof(IResourcesProvider.Resources));
+            if (ResourcesCore != null)
+                ResourcesCore.ValuesChanged -= OnResourcesChanged;
+            ResourcesCore = value;
+            if (ResourcesCore != null)
+                ResourcesCore.ValuesChanged += OnResourcesChanged;
+            OnPropertyChanged(nameof(IResourcesProvider.Resources));
+            ApplyResourcesDown();
+        }
+
+        void OnResourcesChanged(object sender, EventArgs e) => ApplyResourcesDown();
+
         /// <summary>Re-reads the dynamic resources (and implicit styles) of this element and every descendant.</summary>
         internal void ApplyResourcesDown()
         {

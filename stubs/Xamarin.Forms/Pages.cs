@@ -163,7 +163,6 @@ namespace Xamarin.Forms
     {
         static Application s_current;
         Page _mainPage;
-        ResourceDictionary _resources;
         readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
 
         public Application()
@@ -197,35 +196,13 @@ namespace Xamarin.Forms
 
         public IDictionary<string, object> Properties => _properties;
 
-        public bool IsResourcesCreated => _resources != null;
+        public bool IsResourcesCreated => ResourcesCore != null;
 
         public ResourceDictionary Resources
         {
-            get
-            {
-                if (_resources == null)
-                {
-                    _resources = new ResourceDictionary();
-                    _resources.ValuesChanged += OnResourcesChanged;
-                }
-                return _resources;
-            }
-            set
-            {
-                if (_resources == value)
-                    return;
-                OnPropertyChanging();
-                if (_resources != null)
-                    _resources.ValuesChanged -= OnResourcesChanged;
-                _resources = value;
-                if (_resources != null)
-                    _resources.ValuesChanged += OnResourcesChanged;
-                OnPropertyChanged();
-                ApplyResourcesDown();
-            }
+            get => GetResources();
+            set => SetResources(value);
         }
-
-        void OnResourcesChanged(object sender, EventArgs e) => ApplyResourcesDown();
 
         internal override IEnumerable<Element> LogicalChildrenInternal
         {

@@ -36,7 +36,6 @@ namespace Xamarin.Forms
         static readonly BindablePropertyKey HeightPropertyKey = BindableProperty.CreateReadOnly(nameof(Height), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightProperty = HeightPropertyKey.BindableProperty;
 
-        ResourceDictionary _resources;
         Style _implicitStyle;
 
         public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
@@ -52,35 +51,13 @@ namespace Xamarin.Forms
         public event EventHandler<FocusEventArgs> Focused;
         public event EventHandler<FocusEventArgs> Unfocused;
 
-        public bool IsResourcesCreated => _resources != null;
+        public bool IsResourcesCreated => ResourcesCore != null;
 
         public ResourceDictionary Resources
         {
-            get
-            {
-                if (_resources == null)
-                {
-                    _resources = new ResourceDictionary();
-                    _resources.ValuesChanged += OnResourcesChanged;
-                }
-                return _resources;
-            }
-            set
-            {
-                if (_resources == value)
-                    return;
-                OnPropertyChanging();
-                if (_resources != null)
-                    _resources.ValuesChanged -= OnResourcesChanged;
-                _resources = value;
-                if (_resources != null)
-                    _resources.ValuesChanged += OnResourcesChanged;
-                OnPropertyChanged();
-                ApplyResourcesDown();
-            }
+            get => GetResources();
+            set => SetResources(value);
         }
-
-        void OnResourcesChanged(object sender, EventArgs e) => ApplyResourcesDown();
 
         public bool Focus()
         {
