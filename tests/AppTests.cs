@@ -169,6 +169,8 @@ namespace InaCors.Tests
 
             Assert.True(grid.Columns.GetColumnByFieldName("Provinsi").IsGrouped);
             Assert.Contains(grid.VisibleRows, r => r.IsGroupRow && r.Level == 1 && r.GroupColumn.FieldName == "Provinsi" && (string)r.GroupValue == "JAWA BARAT" && r.Count == 1);
+            grid.LongPressColumn("IconInfo");
+            Assert.Contains(grid.VisibleRows, r => r.IsGroupRow && r.Level == 2 && r.GroupColumn.FieldName == "IconInfo");
         }
 
         [Fact]

@@ -88,6 +88,8 @@ namespace InaCors.Tests
             Assert.Equal(new[] { "Name", "Age", "Level", "Id" }, form.Items.Select(i => i.FieldName));
             Assert.Equal("Years", form.Items[1].LabelText);
             Assert.True(form.Items[3].IsReadOnly);
+            TypeText(form, "Id", "X");
+            Assert.Equal("P1", ((TextEdit)Editor(form, "Id")).Text);
             Assert.Equal(new[] { "<default>", "Details" }, form.VisibleGroups.Select(g => g.GroupName));
             Assert.Equal("Ann", ((TextEdit)Editor(form, "Name")).Text);
             Assert.Equal(30m, ((NumericEdit)Editor(form, "Age")).Value);

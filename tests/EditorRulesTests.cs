@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using DevExpress.XamarinForms.Editors;
 using DevExpress.XamarinForms.Editors.NativeImplementation;
+using Xamarin.Forms;
 using Xunit;
 
 namespace InaCors.Tests
@@ -116,6 +117,14 @@ namespace InaCors.Tests
             Assert.Equal(new[] { Cities[0], Cities[2] }, r.FilteredItems.Cast<EditorsTests.City>());
         }
 
+        // The main loop: runs the actions queued for the main thread until the suggestions are shown.
+        static bool ShowSuggestions(AutoCompleteEdit edit) => SpinWait.SpinUntil(() =>
+        {
+            Thread.Sleep(50);
+            Device.RunQueuedActions();
+            return edit.ItemsSource != null;
+        }, 5000);
+
         [Fact]
         public void AsyncItemsSourceProvider_AsksOnlyFromTheThresholdAndAfterTheDelay()
         {
@@ -134,8 +143,9 @@ namespace InaCors.Tests
             Assert.Empty(requests);
             r.Type("abc");
             r.Type("abcd");
-            Assert.True(SpinWait.SpinUntil(() => edit.ItemsSource != null, 5000));
+            Assert.True(ShowSuggestions(edit));
             Assert.Equal(new[] { "abcd" }, requests);
+            Assert.False(edit.IsLoadingInProgress);
         }
 
         [Fact]
@@ -166,10 +176,11 @@ namespace InaCors.Tests
             r.Type("a");
             Assert.True(firstStarted.Wait(5000));
             r.Type("ab");
-            Assert.True(SpinWait.SpinUntil(() => edit.ItemsSource != null, 5000));
+            Assert.True(ShowSuggestions(edit));
             gate.Set();
             Assert.True(firstDone.Wait(5000));
             Thread.Sleep(200);
+            Device.RunQueuedActions();
             Assert.Equal(new[] { "ab!" }, edit.ItemsSource.Cast<string>());
             Assert.True(tokens[0].IsCancellationRequested);
             Assert.False(tokens[1].IsCancellationRequested);

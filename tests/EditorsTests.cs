@@ -166,13 +166,6 @@ namespace InaCors.Tests
             edit.Text = "Jakarta";
             Assert.Equal(new[] { "UserInput", "SuggestionChosen", "chosen Bandung", "submitted Bandung", "ProgrammaticChange" }, log);
             Assert.False(edit.IsDropDownOpen);
-
-            var asyncProvider = new AsyncItemsSourceProvider();
-            asyncProvider.SuggestionsRequested += (s, e) => e.Request = () => new[] { e.Text + "1", e.Text + "2" };
-            var asyncEdit = new AutoCompleteEdit { ItemsSourceProvider = asyncProvider };
-            EditorRenderer.Get(asyncEdit).Type("x");
-            Assert.True(SpinWait.SpinUntil(() => asyncEdit.ItemsSource != null, 5000));
-            Assert.Equal(new[] { "x1", "x2" }, asyncEdit.ItemsSource.Cast<string>());
         }
 
         [Fact]
@@ -190,6 +183,8 @@ namespace InaCors.Tests
             Assert.Equal("2020-12-31", edit.DisplayText);
             edit.DisplayFormat = "o";
             Assert.Equal("2020-12-31", edit.DisplayText);
+            edit.DisplayFormat = "{0:yyyy/MM/dd}";
+            Assert.Equal("2020/12/31", edit.DisplayText);
             Assert.Single(dates);
         }
 

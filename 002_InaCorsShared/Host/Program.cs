@@ -15,7 +15,7 @@ namespace pelrevan
     static class Host
     {
         const string Gestures = "gestures: menu <n|title> | tap <row> | press <field> | pull | filter <field> <text> | "
-            + "pin <site> | tapat <x> <y> | button | search <text> | pick <n> | show | quit";
+            + "pin <site> | tapat <x> <y> | button | search <text> | pick <n> | sleep | resume | show | quit";
 
         static App app;
 
@@ -84,6 +84,8 @@ namespace pelrevan
                     bar.OnSearchButtonPressed();
                     break;
                 case "pick": Find<Picker>().SelectedIndex = int.Parse(arg); break;
+                case "sleep": app.SendSleep(); break;
+                case "resume": app.SendResume(); break;
                 case "show": break;
                 default: throw new ArgumentException("unknown gesture " + g[0]);
             }
@@ -98,6 +100,7 @@ namespace pelrevan
             for (int i = 0; i < 20 && text != last; i++)
             {
                 Thread.Sleep(500);
+                Device.RunQueuedActions();
                 last = text;
                 text = Render();
             }
@@ -123,7 +126,7 @@ namespace pelrevan
                         sb.AppendLine("picker: " + string.Join(", ", picker.Items.Select((s, i) => i + " " + s + (i == picker.SelectedIndex ? " *" : ""))));
                         break;
                     case DataGridView grid:
-                        sb.AppendLine("filter: " + string.Join(" | ", grid.Columns.Select(c => c.Caption + "=" + c.AutoFilterValue)) + (grid.IsRefreshing ? " (refreshing)" : ""));
+                        sb.AppendLine("filter: " + string.Join(" | ", grid.Columns.Select(c => c.FieldName + "=" + c.AutoFilterValue)) + (grid.IsRefreshing ? " (refreshing)" : ""));
                         foreach (GridRowInfo row in grid.VisibleRows)
                         {
                             sb.AppendLine(new string(' ', row.Level * 2) + (row.IsGroupRow ? "" : "#" + row.RowHandle + " ") + row);

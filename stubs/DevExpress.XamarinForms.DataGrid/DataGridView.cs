@@ -62,6 +62,8 @@ namespace DevExpress.XamarinForms.DataGrid {
             Owner?.Refresh();
         }
         internal object GetCellValue(object item) => item?.GetType().GetProperty(FieldName)?.GetValue(item);
+        // What sorting and grouping compare: the value, or its text where values can't be compared (an ImageSource).
+        internal object GetSortValue(object item) => GetCellValue(item) is object value && !(value is IComparable) ? Convert.ToString(value) : GetCellValue(item);
         internal bool Matches(object item) {
             string text = Convert.ToString(GetCellValue(item)) ?? "", filter = Convert.ToString(AutoFilterValue);
             return AutoFilterCondition == AutoFilterCondition.Contains
@@ -169,7 +171,7 @@ namespace DevExpress.XamarinForms.DataGrid {
             IEnumerable<object> items = (ItemsSource as IEnumerable)?.Cast<object>().Where(i => filters.All(c => c.Matches(i))) ?? Enumerable.Empty<object>();
             IOrderedEnumerable<object> sorted = null;
             foreach(GridColumn column in sorts) {
-                Func<object, object> key = column.GetCellValue;
+                Func<object, object> key = column.GetSortValue;
                 bool descending = column.SortOrder == ColumnSortOrder.Descending;
                 sorted = sorted == null
                     ? (descending ? items.OrderByDescending(key) : items.OrderBy(key))
@@ -189,8 +191,8 @@ namespace DevExpress.XamarinForms.DataGrid {
             }
             GridColumn column = groups[level];
             for(int i = start, j; i < end; i = j) {
-                object value = column.GetCellValue(rows[i]);
-                for(j = i + 1; j < end && Equals(column.GetCellValue(rows[j]), value); j++) { }
+                object value = column.GetSortValue(rows[i]);
+                for(j = i + 1; j < end && Equals(column.GetSortValue(rows[j]), value); j++) { }
                 string summary = string.Join(", ", GroupSummaries.Where(s => s.Type == SummaryType.Count).Select(s => $"Count = {j - i}"));
                 visibleRows.Add(new GridRowInfo(--groupHandle, level, column, value, j - i, summary, null, null));
                 AddRows(i, j, level + 1, groups, ref groupHandle);

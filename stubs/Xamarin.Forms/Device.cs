@@ -1,6 +1,8 @@
-// Stand-in for Xamarin.Forms (not served): Device (real timers; the "main thread" is whatever thread calls),
+// Stand-in for Xamarin.Forms (not served): Device (real timers; actions for the main thread wait in a queue
+// until the host's main loop calls Device.RunQueuedActions()),
 // DependencyService and Command. Device.RuntimePlatform is "Android" unless the host sets Device.RuntimePlatform.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Input;
@@ -16,8 +18,17 @@ namespace Xamarin.Forms
         public static string RuntimePlatform { get; set; } = Android;
         public static bool IsInvokeRequired => false;
 
-        /// <summary>Runs the action at once on the calling thread.</summary>
-        public static void BeginInvokeOnMainThread(Action action) => action();
+        static readonly ConcurrentQueue<Action> s_mainThreadActions = new ConcurrentQueue<Action>();
+
+        /// <summary>Queues the action for the main thread; it runs after the caller has gone on.</summary>
+        public static void BeginInvokeOnMainThread(Action action) => s_mainThreadActions.Enqueue(action);
+
+        /// <summary>The host's main loop: runs the actions queued for the main thread, in order.</summary>
+        public static void RunQueuedActions()
+        {
+            while (s_mainThreadActions.TryDequeue(out Action action))
+                action();
+        }
 
         /// <summary>Calls callback every interval on a System.Threading.Timer (a pool thread) until it returns false.</summary>
         public static void StartTimer(TimeSpan interval, Func<bool> callback)

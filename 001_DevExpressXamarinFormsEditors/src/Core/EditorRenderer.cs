@@ -41,10 +41,10 @@ namespace DevExpress.XamarinForms.Editors.NativeImplementation {
         public void Type(string text) {
             isUserInput = true;
             switch(element) {
-                case NumericEdit numericEdit:
+                case NumericEdit numericEdit when !numericEdit.IsReadOnly:
                     numericEdit.Manager.Text = text;
                     break;
-                case TextEditBase textEdit:
+                case TextEditBase textEdit when !textEdit.IsReadOnly:
                     if(textEdit.MaxCharacterCountOverflowMode == OverflowMode.LimitInput && textEdit.MaxCharacterCount > 0 && text.Length > textEdit.MaxCharacterCount)
                         text = text.Substring(0, textEdit.MaxCharacterCount);
                     textEdit.SetValueFromRenderer(TextEditBase.TextProperty, text);
@@ -192,7 +192,7 @@ namespace DevExpress.XamarinForms.Editors.NativeImplementation {
                     text = comboBoxEdit.ItemFormatter.Format(comboBoxEdit.SelectedItem);
                     break;
                 case DateEdit dateEdit:
-                    text = dateEdit.Date?.ToString(DateTimeConverter.ConvertToDateFormat(dateEdit.DisplayFormat));
+                    text = dateEdit.Date == null ? null : FormatStringConverter.GetFormattedValue(DateTimeConverter.ConvertToDateFormat(dateEdit.DisplayFormat), dateEdit.Date, null)?.ToString();
                     break;
                 case TimeEdit timeEdit:
                     text = timeEdit.Time?.ToString(timeEdit.Format ?? (EditorsHelper.GetIs24HourFormat(timeEdit.TimeFormatMode) ? "HH:mm" : "h:mm tt"));

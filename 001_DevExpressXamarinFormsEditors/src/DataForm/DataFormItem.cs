@@ -120,6 +120,10 @@ namespace DevExpress.XamarinForms.DataForm {
                 editor.Parent = this;
             if(editor is EditBase editBase && IsSet(BoxModeProperty))
                 editBase.BoxMode = BoxMode;
+            if(editor is TextEditBase textEdit)
+                textEdit.IsReadOnly = IsReadOnly;
+            else if(editor is NumericEdit numericEdit)
+                numericEdit.IsReadOnly = IsReadOnly;
             CustomizeEditor(editor);
             RegisterMapper(editor).MapProperties();
             string format = DisplayFormat ?? DefaultDisplayFormat;
