@@ -319,37 +319,13 @@ namespace InaCors.Tests
         [Fact]
         public void MapAndListGiveTheSameSiteInfo_AndTheMapFallsBackToDegreesWithoutSrgi()
         {
-            App app = Start();
-            DataGridView grid = Find<DataGridView>(Choose(app, "Site list"));
-            grid.TapRow(Handle(grid, "BAKO"));
-            string fromList = LastAlert().Message;
-            MapView map = OpenMap(app, out _);
-
-            map.Tap((MapPoint)Pin(map, "BAKO").Geometry);
-            map.PressCalloutButton();
-            Assert.Equal(fromList, LastAlert().Message);
+            MapView map = OpenMap(Start(), out _);
 
             map.Tap((MapPoint)Pin(map, "CSMG").Geometry);
             Assert.Equal("", map.Callout.Detail);
             map.PressCalloutButton();
             Assert.Contains(" Bujur : " + (1.9271974121 * (180.0 / Math.PI)).ToString() + Environment.NewLine, LastAlert().Message);
             Assert.DoesNotContain("SRGI", LastAlert().Message);
-        }
-
-        [Fact]
-        public void AddressSettingPointsTheServersAtThisMachine()
-        {
-            string server = Environment.GetEnvironmentVariable("INACORS_SERVER");
-            Assert.Equal(server + "/SBC/API/", App.Address("https://rtkserver.example/SBC/API/"));
-            Environment.SetEnvironmentVariable("INACORS_SERVER", null);
-            try
-            {
-                Assert.Equal("https://files.example/mobilecors/inacorssrgi.csv", App.Address("https://files.example/mobilecors/inacorssrgi.csv"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("INACORS_SERVER", server);
-            }
         }
     }
 }

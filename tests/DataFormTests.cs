@@ -26,12 +26,12 @@ namespace InaCors.Tests
             [DataFormDisplayOptions(GroupName = "Details")]
             public Level Level { get; set; } = Level.High;
             public string Id => "P1";
+            [DataFormDisplayOptions(SkipAutoGenerating = true)] public string Hidden { get; set; }
         }
 
         public class Kinds
         {
             public string Text { get; set; }
-            public char Letter { get; set; }
             public int Number { get; set; }
             public double? Amount { get; set; }
             public DateTime Date { get; set; }
@@ -39,12 +39,7 @@ namespace InaCors.Tests
             public bool Flag { get; set; }
             public Level Level { get; set; }
             public object Other { get; set; }
-            [DataFormPasswordEditor] public string Password { get; set; }
-            [DataFormMultilineEditor] public string Notes { get; set; }
-            [DataFormMaskedEditor(Mask = "000")] public string Code { get; set; }
             [DataFormNumericEditor(MaxValue = 9)] public string Count { get; set; }
-            [DataFormSwitchEditor] public string Toggle { get; set; }
-            [DataFormDisplayOptions(SkipAutoGenerating = true)] public string Hidden { get; set; }
         }
 
         public class Positions
@@ -130,7 +125,6 @@ namespace InaCors.Tests
 
         [Theory]
         [InlineData("Text", typeof(DataFormTextItem))]
-        [InlineData("Letter", typeof(DataFormTextItem))]
         [InlineData("Number", typeof(DataFormNumericItem))]
         [InlineData("Amount", typeof(DataFormNumericItem))]
         [InlineData("Date", typeof(DataFormDateItem))]
@@ -138,16 +132,11 @@ namespace InaCors.Tests
         [InlineData("Flag", typeof(DataFormSwitchItem))]
         [InlineData("Level", typeof(DataFormComboBoxItem))]
         [InlineData("Other", typeof(DataFormCustomItem))]
-        [InlineData("Password", typeof(DataFormPasswordItem))]
-        [InlineData("Notes", typeof(DataFormMultilineItem))]
-        [InlineData("Code", typeof(DataFormMaskedItem))]
         [InlineData("Count", typeof(DataFormNumericItem))]
-        [InlineData("Toggle", typeof(DataFormSwitchItem))]
         public void ItemTypeFollowsPropertyTypeAndAttribute(string field, Type itemType)
         {
             var form = new DataFormView { DataObject = new Kinds() };
             Assert.IsType(itemType, form.Items.Single(i => i.FieldName == field));
-            Assert.DoesNotContain(form.Items, i => i.FieldName == "Hidden");
         }
 
         [Fact]

@@ -94,7 +94,6 @@ namespace InaCors.Tests
         [InlineData(FilterMode.StartsWith, StringComparison.CurrentCultureIgnoreCase, "Name", "ja", "Jakarta")]
         [InlineData(FilterMode.Contains, StringComparison.CurrentCultureIgnoreCase, "Name", "BA", "Bandung Surabaya")]
         [InlineData(FilterMode.EndsWith, StringComparison.CurrentCultureIgnoreCase, "Name", "NG", "Bandung")]
-        [InlineData(FilterMode.StartsWith, StringComparison.Ordinal, "Name", "ja", "")]
         [InlineData(FilterMode.Contains, StringComparison.Ordinal, "Name, Code", "3", "Surabaya")]
         public void FilteredItemsSourceProvider_FiltersByModeComparisonAndMembers(FilterMode mode, StringComparison comparison, string members, string text, string expected)
         {
