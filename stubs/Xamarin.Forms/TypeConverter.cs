@@ -10,27 +10,13 @@ namespace Xamarin.Forms
 {
     public abstract partial class TypeConverter
     {
-        public virtual bool CanConvertFrom(Type sourceType) => sourceType == typeof(string);
-
-        [Obsolete("ConvertFrom is obsolete as of version 2.2.0. Please use ConvertFromInvariantString (string) instead.")]
-        public virtual object ConvertFrom(object o) => null;
-
-        [Obsolete("ConvertFrom is obsolete as of version 2.2.0. Please use ConvertFromInvariantString (string) instead.")]
-        public virtual object ConvertFrom(CultureInfo culture, object o) => ConvertFrom(o);
-
-        public virtual object ConvertFromInvariantString(string value) => ConvertFrom(CultureInfo.InvariantCulture, value);
-
-        public virtual string ConvertToInvariantString(object value) => value?.ToString();
+        public abstract object ConvertFromInvariantString(string value);
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface | AttributeTargets.Delegate
         | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Method | AttributeTargets.Parameter)]
     public partial class TypeConverterAttribute : Attribute
     {
-        public static readonly TypeConverterAttribute Default = new TypeConverterAttribute();
-
-        public TypeConverterAttribute() { ConverterTypeName = ""; }
-        public TypeConverterAttribute(string typeName) { ConverterTypeName = typeName; }
         public TypeConverterAttribute(Type type) { ConverterTypeName = type.AssemblyQualifiedName; }
 
         public string ConverterTypeName { get; }
@@ -49,7 +35,7 @@ namespace Xamarin.Forms
         public static TypeConverter GetConverter(MemberInfo member)
         {
             var attribute = member.GetCustomAttribute<TypeConverterAttribute>(true);
-            if (attribute == null || string.IsNullOrEmpty(attribute.ConverterTypeName))
+            if (attribute == null)
                 return null;
             Type type = Type.GetType(attribute.ConverterTypeName);
             return type == null ? null : Activator.CreateInstance(type) as TypeConverter;
@@ -78,5 +64,4 @@ namespace Xamarin.Forms
 public sealed partial class TypeConverterAttribute : Xamarin.Forms.TypeConverterAttribute
 {
     public TypeConverterAttribute(Type type) : base(type) { }
-    public TypeConverterAttribute(string typeName) : base(typeName) { }
 }
