@@ -73,11 +73,6 @@ namespace Xamarin.Forms
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
             => new BindablePropertyKey(new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true));
 
-        public static BindablePropertyKey CreateAttachedReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode = BindingMode.OneWayToSource,
-            ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindablePropertyKey(new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true, true));
-
         [Obsolete("Create<> (generic) is obsolete as of version 2.1.0 and is no longer supported.")]
         public static BindableProperty Create<TDeclarer, TPropertyType>(Expression<Func<TDeclarer, TPropertyType>> getter, TPropertyType defaultValue, BindingMode defaultBindingMode = BindingMode.OneWay,
             ValidateValueDelegate<TPropertyType> validateValue = null, BindingPropertyChangedDelegate<TPropertyType> propertyChanged = null, BindingPropertyChangingDelegate<TPropertyType> propertyChanging = null,
@@ -164,10 +159,8 @@ namespace Xamarin.Forms
             public object Value;
             public bool IsSet;          // set locally, from a style, a binding or a resource (not the default)
             public bool ManuallySet;    // set by SetValue/binding/resource, which a style does not override
-            public bool FromStyle;
             public bool DefaultCreated;
             public BindingExpression Binding;
-            public string DynamicResourceKey;
         }
 
         readonly Dictionary<BindableProperty, Context> _properties = new Dictionary<BindableProperty, Context>();
@@ -198,13 +191,7 @@ namespace Xamarin.Forms
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
             if (bindable._contextSetLocally)
-            {
-                // a binding on BindingContext itself reads the inherited context
-                bindable._inheritedContext = value;
-                if (bindable.TryGetContext(BindingContextProperty, out Context c) && c.Binding != null)
-                    c.Binding.Apply(value);
                 return;
-            }
             if (ReferenceEquals(bindable._inheritedContext, value))
                 return;
             bindable.OnPropertyChanging(nameof(BindingContext));
@@ -220,10 +207,6 @@ namespace Xamarin.Forms
                 if (pair.Value.Binding != null && pair.Key != BindingContextProperty)
                     pair.Value.Binding.Apply(BindingContext);
         }
-
-        internal bool TryGetContext(BindableProperty property, out Context context) => _properties.TryGetValue(property, out context);
-
-        internal List<KeyValuePair<BindableProperty, Context>> AllContexts() => new List<KeyValuePair<BindableProperty, Context>>(_properties);
 
         internal Context GetOrCreateContext(BindableProperty property)
         {
@@ -262,24 +245,24 @@ namespace Xamarin.Forms
         {
             if (property.IsReadOnly)
                 throw new InvalidOperationException($"The BindableProperty \"{property.PropertyName}\" is readonly.");
-            SetValueCore(property, value, clearOneWay: true, clearDynamic: true, fromStyle: false);
+            SetValueCore(property, value, clearOneWay: true, fromStyle: false);
         }
 
         public void SetValue(BindablePropertyKey propertyKey, object value)
-            => SetValueCore(propertyKey.BindableProperty, value, clearOneWay: false, clearDynamic: true, fromStyle: false);
+            => SetValueCore(propertyKey.BindableProperty, value, clearOneWay: false, fromStyle: false);
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void SetValueFromRenderer(BindableProperty property, object value)
-            => SetValueCore(property, value, clearOneWay: false, clearDynamic: false, fromStyle: false);
+            => SetValueCore(property, value, clearOneWay: false, fromStyle: false);
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void SetValueFromRenderer(BindablePropertyKey propertyKey, object value)
-            => SetValueCore(propertyKey.BindableProperty, value, clearOneWay: false, clearDynamic: false, fromStyle: false);
+            => SetValueCore(propertyKey.BindableProperty, value, clearOneWay: false, fromStyle: false);
 
         internal void SetValueFromStyle(BindableProperty property, object value)
-            => SetValueCore(property, value, clearOneWay: false, clearDynamic: false, fromStyle: true);
+            => SetValueCore(property, value, clearOneWay: false, fromStyle: true);
 
-        internal void SetValueCore(BindableProperty property, object value, bool clearOneWay, bool clearDynamic, bool fromStyle, bool fromBinding = false)
+        internal void SetValueCore(BindableProperty property, object value, bool clearOneWay, bool fromStyle, bool fromBinding = false)
         {
             if (property == null)
                 throw new ArgumentNullException(nameof(property));
@@ -297,11 +280,8 @@ namespace Xamarin.Forms
             {
                 if (clearOneWay && context.Binding != null && context.Binding.Mode != BindingMode.TwoWay && context.Binding.Mode != BindingMode.OneWayToSource)
                     RemoveBinding(property, context);
-                if (clearDynamic)
-                    context.DynamicResourceKey = null;
             }
             context.ManuallySet = !fromStyle;
-            context.FromStyle = fromStyle;
             context.IsSet = true;
             if (property == BindingContextProperty)
             {
@@ -332,50 +312,6 @@ namespace Xamarin.Forms
             property.PropertyChanged?.Invoke(this, oldValue, value);
         }
 
-        public void ClearValue(BindableProperty property)
-        {
-            if (property.IsReadOnly)
-                throw new InvalidOperationException($"The BindableProperty \"{property.PropertyName}\" is readonly.");
-            ClearValueCore(property);
-        }
-
-        public void ClearValue(BindablePropertyKey propertyKey) => ClearValueCore(propertyKey.BindableProperty);
-
-        internal void ClearValueCore(BindableProperty property, bool fromStyle = false)
-        {
-            if (!_properties.TryGetValue(property, out Context context))
-                return;
-            if (fromStyle && !context.FromStyle)
-                return;
-            if (property == BindingContextProperty)
-            {
-                object old = BindingContext;
-                _contextSetLocally = false;
-                _properties.Remove(property);
-                if (!ReferenceEquals(old, _inheritedContext))
-                {
-                    OnPropertyChanged(nameof(BindingContext));
-                    OnBindingContextPropertyChanged();
-                }
-                return;
-            }
-            object oldValue = context.Value;
-            object newValue = property.DefaultValueCreator != null ? property.DefaultValueCreator(this) : property.DefaultValue;
-            context.IsSet = false;
-            context.ManuallySet = false;
-            context.FromStyle = false;
-            if (Equals(oldValue, newValue))
-            {
-                context.Value = newValue;
-                return;
-            }
-            property.PropertyChanging?.Invoke(this, oldValue, newValue);
-            OnPropertyChanging(property.PropertyName);
-            context.Value = newValue;
-            OnPropertyChanged(property.PropertyName);
-            property.PropertyChanged?.Invoke(this, oldValue, newValue);
-        }
-
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
             if (targetProperty == null)
@@ -385,7 +321,6 @@ namespace Xamarin.Forms
             Context context = GetOrCreateContext(targetProperty);
             if (context.Binding != null)
                 context.Binding.Unapply();
-            context.DynamicResourceKey = null;
             context.Binding = new BindingExpression(binding, this, targetProperty);
             context.Binding.Apply(targetProperty == BindingContextProperty ? _inheritedContext : BindingContext);
         }
@@ -404,7 +339,7 @@ namespace Xamarin.Forms
 
         /// <summary>Used by the bindings: sets a value without removing the binding.</summary>
         internal void SetValueFromBinding(BindableProperty property, object value)
-            => SetValueCore(property, value, clearOneWay: false, clearDynamic: false, fromStyle: false, fromBinding: true);
+            => SetValueCore(property, value, clearOneWay: false, fromStyle: false, fromBinding: true);
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

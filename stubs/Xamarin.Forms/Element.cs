@@ -40,7 +40,6 @@ namespace Xamarin.Forms
                 else
                     SetInheritedBindingContext(this, null);
                 OnParentSet();
-                ApplyResourcesDown();
                 OnPropertyChanged();
             }
         }
@@ -90,23 +89,14 @@ namespace Xamarin.Forms
             Context context = GetOrCreateContext(property);
             if (context.Binding != null)
                 RemoveBinding(property);
-            context.DynamicResourceKey = key;
             ApplyDynamicResource(property, key);
-        }
-
-        public void RemoveDynamicResource(BindableProperty property)
-        {
-            if (TryGetContext(property, out Context context))
-                context.DynamicResourceKey = null;
         }
 
         void ApplyDynamicResource(BindableProperty property, string key)
         {
             if (!TryFindResource(key, out object value))
                 return;
-            Context context = GetOrCreateContext(property);
-            SetValueCore(property, value, clearOneWay: false, clearDynamic: false, fromStyle: false, fromBinding: true);
-            context.DynamicResourceKey = key;
+            SetValueCore(property, value, clearOneWay: false, fromStyle: false, fromBinding: true);
         }
 
         /// <summary>Looks a resource up from this element to the root, then the application's resources.</summary>
@@ -121,16 +111,13 @@ namespace Xamarin.Forms
             return Device.Styles.SystemResources.TryGetValue(key, out value);
         }
 
-        // The resources of an IResourcesProvider (VisualElement, Application).
+        // The resources of an IResourcesProvider (Application).
         internal ResourceDictionary ResourcesCore { get; private set; }
 
         internal ResourceDictionary GetResources()
         {
             if (ResourcesCore == null)
-            {
                 ResourcesCore = new ResourceDictionary();
-                ResourcesCore.ValuesChanged += OnResourcesChanged;
-            }
             return ResourcesCore;
         }
 
@@ -139,38 +126,8 @@ namespace Xamarin.Forms
             if (ResourcesCore == value)
                 return;
             OnPropertyChanging(nameof(IResourcesProvider.Resources));
-            if (ResourcesCore != null)
-                ResourcesCore.ValuesChanged -= OnResourcesChanged;
             ResourcesCore = value;
-            if (ResourcesCore != null)
-                ResourcesCore.ValuesChanged += OnResourcesChanged;
             OnPropertyChanged(nameof(IResourcesProvider.Resources));
-            ApplyResourcesDown();
-        }
-
-        void OnResourcesChanged(object sender, EventArgs e) => ApplyResourcesDown();
-
-        /// <summary>Re-reads the dynamic resources (and implicit styles) of this element and every descendant.</summary>
-        internal void ApplyResourcesDown()
-        {
-            ApplyOwnResources();
-            foreach (Element e in Descendants())
-                e.ApplyOwnResources();
-        }
-
-        internal virtual void ApplyOwnResources()
-        {
-            foreach (var pair in DynamicResources())
-                ApplyDynamicResource(pair.Key, pair.Value);
-        }
-
-        List<KeyValuePair<BindableProperty, string>> DynamicResources()
-        {
-            var list = new List<KeyValuePair<BindableProperty, string>>();
-            foreach (var pair in AllContexts())
-                if (pair.Value.DynamicResourceKey != null)
-                    list.Add(new KeyValuePair<BindableProperty, string>(pair.Key, pair.Value.DynamicResourceKey));
-            return list;
         }
     }
 
@@ -192,7 +149,6 @@ namespace Xamarin.Forms.Internals
     {
         object FindByName(string name);
         void RegisterName(string name, object scopedElement);
-        void UnregisterName(string name);
     }
 
     public partial class NameScope : INameScope
@@ -208,8 +164,6 @@ namespace Xamarin.Forms.Internals
                 throw new ArgumentException($"An element with the name \"{name}\" already exists in this NameScope");
             _names[name] = scopedElement;
         }
-
-        public void UnregisterName(string name) => _names.Remove(name);
 
         public static INameScope GetNameScope(BindableObject bindable) => (INameScope)bindable.GetValue(NameScopeProperty);
         public static void SetNameScope(BindableObject bindable, INameScope value) => bindable.SetValue(NameScopeProperty, value);

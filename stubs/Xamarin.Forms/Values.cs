@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (not served): value types (Color, Thickness, GridLength, LayoutOptions, Point, Rectangle) and their type converters.
+// Stand-in for Xamarin.Forms (not served): value types (Color, Thickness, GridLength, LayoutOptions, Point) and their type converters.
 using System;
 using System.Globalization;
 using System.Reflection;
@@ -23,7 +23,6 @@ namespace Xamarin.Forms
         }
 
         public Color(double r, double g, double b, double a) : this(r, g, b, a, ColorMode.Rgb) { }
-        public Color(double r, double g, double b) : this(r, g, b, 1) { }
         public Color(double value) : this(value, value, value, 1) { }
 
         static double Clamp(double v) => v < 0 ? 0 : v > 1 ? 1 : v;
@@ -36,8 +35,6 @@ namespace Xamarin.Forms
 
         public static Color Default => new Color(-1, -1, -1, -1, ColorMode.Default);
 
-        public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b, 1);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
 
@@ -71,23 +68,7 @@ namespace Xamarin.Forms
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
-        public static readonly Color Yellow = FromRgb(255, 255, 0);
-        public static readonly Color Orange = FromRgb(255, 165, 0);
-        public static readonly Color Purple = FromRgb(128, 0, 128);
-        public static readonly Color Pink = FromRgb(255, 192, 203);
-        public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color LightGray = FromRgb(211, 211, 211);
-        public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color Silver = FromRgb(192, 192, 192);
-        public static readonly Color Navy = FromRgb(0, 0, 128);
-        public static readonly Color Maroon = FromRgb(128, 0, 0);
-        public static readonly Color Olive = FromRgb(128, 128, 0);
-        public static readonly Color Teal = FromRgb(0, 128, 128);
-        public static readonly Color Aqua = FromRgb(0, 255, 255);
-        public static readonly Color Fuchsia = FromRgb(255, 0, 255);
-        public static readonly Color Lime = FromRgb(0, 255, 0);
     }
 
     public partial class ColorTypeConverter : TypeConverter
@@ -127,15 +108,11 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
 
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
         public bool Equals(Thickness o) => Left == o.Left && Top == o.Top && Right == o.Right && Bottom == o.Bottom;
         public override bool Equals(object obj) => obj is Thickness t && Equals(t);
         public override int GetHashCode() => HashCode.Combine(Left, Top, Right, Bottom);
-        public static bool operator ==(Thickness a, Thickness b) => a.Equals(b);
-        public static bool operator !=(Thickness a, Thickness b) => !a.Equals(b);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Left, Top, Right, Bottom);
     }
 
@@ -174,9 +151,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
         public bool Equals(GridLength o) => Value == o.Value && GridUnitType == o.GridUnitType;
@@ -205,13 +179,7 @@ namespace Xamarin.Forms
     [TypeConverter(typeof(LayoutOptionsConverter))]
     public partial struct LayoutOptions
     {
-        public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
-        public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
-        public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
         public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
-        public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
-        public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
-        public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
         public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
 
         public LayoutOptions(LayoutAlignment alignment, bool expands)
@@ -252,33 +220,6 @@ namespace Xamarin.Forms
         public bool Equals(Point o) => X == o.X && Y == o.Y;
         public override bool Equals(object obj) => obj is Point p && Equals(p);
         public override int GetHashCode() => HashCode.Combine(X, Y);
-        public static bool operator ==(Point a, Point b) => a.Equals(b);
-        public static bool operator !=(Point a, Point b) => !a.Equals(b);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{{X={0} Y={1}}}", X, Y);
-    }
-
-    public partial class PointTypeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value)
-        {
-            string[] p = value.Split(',');
-            return new Point(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture));
-        }
-    }
-
-    public partial struct Rectangle
-    {
-        public Rectangle(double x, double y, double width, double height)
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace Xamarin.Forms
         public VisualElement VisualElement { get; }
     }
 
-    public partial class VisualElement : Element, IResourcesProvider
+    public partial class VisualElement : Element
     {
         public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(VisualElement), Color.Default);
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
@@ -26,7 +26,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement), null,
-            propertyChanged: (b, o, n) => ((VisualElement)b).OnStyleChanged((Style)o, (Style)n));
+            propertyChanged: (b, o, n) => ((VisualElement)b).OnStyleChanged((Style)n));
         static readonly BindablePropertyKey IsFocusedPropertyKey = BindableProperty.CreateReadOnly(nameof(IsFocused), typeof(bool), typeof(VisualElement), false,
             propertyChanged: (b, o, n) => ((VisualElement)b).OnIsFocusedChanged((bool)n));
         public static readonly BindableProperty IsFocusedProperty = IsFocusedPropertyKey.BindableProperty;
@@ -35,8 +35,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty WidthProperty = WidthPropertyKey.BindableProperty;
         static readonly BindablePropertyKey HeightPropertyKey = BindableProperty.CreateReadOnly(nameof(Height), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightProperty = HeightPropertyKey.BindableProperty;
-
-        Style _implicitStyle;
 
         public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
@@ -50,14 +48,6 @@ namespace Xamarin.Forms
 
         public event EventHandler<FocusEventArgs> Focused;
         public event EventHandler<FocusEventArgs> Unfocused;
-
-        public bool IsResourcesCreated => ResourcesCore != null;
-
-        public ResourceDictionary Resources
-        {
-            get => GetResources();
-            set => SetResources(value);
-        }
 
         public bool Focus()
         {
@@ -78,37 +68,10 @@ namespace Xamarin.Forms
                 Unfocused?.Invoke(this, new FocusEventArgs(this, false));
         }
 
-        /// <summary>What the platform does when it lays the element out; a host calls it to give the element a size.</summary>
-        public void Layout(Rectangle bounds)
+        void OnStyleChanged(Style newStyle)
         {
-            SetValue(WidthPropertyKey, bounds.Width);
-            SetValue(HeightPropertyKey, bounds.Height);
-        }
-
-        void OnStyleChanged(Style oldStyle, Style newStyle)
-        {
-            (oldStyle ?? _implicitStyle)?.Unapply(this);
             if (newStyle != null)
                 newStyle.Apply(this);
-            else
-                _implicitStyle?.Apply(this);
-        }
-
-        internal override void ApplyOwnResources()
-        {
-            base.ApplyOwnResources();
-            // implicit style: a Style keyed by the type's full name, for this type or (ApplyToDerivedTypes) a base type
-            Style found = null;
-            for (Type t = GetType(); t != null && t != typeof(Element) && found == null; t = t.BaseType)
-                if (TryFindResource(t.FullName, out object o) && o is Style s && (t == GetType() || s.ApplyToDerivedTypes))
-                    found = s;
-            if (found == _implicitStyle)
-                return;
-            if (Style == null)
-                _implicitStyle?.Unapply(this);
-            _implicitStyle = found;
-            if (Style == null)
-                _implicitStyle?.Apply(this);
         }
     }
 
@@ -118,25 +81,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Create(nameof(HorizontalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
         public static readonly BindableProperty MarginProperty = BindableProperty.Create(nameof(Margin), typeof(Thickness), typeof(View), default(Thickness));
 
-        readonly ObservableCollection<IGestureRecognizer> _gestureRecognizers = new ObservableCollection<IGestureRecognizer>();
-
         public LayoutOptions VerticalOptions { get => (LayoutOptions)GetValue(VerticalOptionsProperty); set => SetValue(VerticalOptionsProperty, value); }
         public LayoutOptions HorizontalOptions { get => (LayoutOptions)GetValue(HorizontalOptionsProperty); set => SetValue(HorizontalOptionsProperty, value); }
         public Thickness Margin { get => (Thickness)GetValue(MarginProperty); set => SetValue(MarginProperty, value); }
-        public IList<IGestureRecognizer> GestureRecognizers => _gestureRecognizers;
-
-        internal override IEnumerable<Element> LogicalChildrenInternal
-        {
-            get
-            {
-                foreach (IGestureRecognizer g in _gestureRecognizers)
-                    if (g is Element e)
-                        yield return e;
-            }
-        }
     }
-
-    public partial interface IGestureRecognizer { }
 
     // Children kept in a collection whose changes set and clear the children's Parent.
     internal sealed class ElementCollection<T> : ObservableCollection<T> where T : Element
@@ -187,8 +135,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), default(Thickness));
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-
-        protected abstract void LayoutChildren(double x, double y, double width, double height);
     }
 
     [ContentProperty("Children")]
@@ -214,35 +160,6 @@ namespace Xamarin.Forms
 
         protected virtual void OnAdded(T view) { }
         protected virtual void OnRemoved(T view) { }
-        protected override void LayoutChildren(double x, double y, double width, double height) { }
-    }
-
-    [ContentProperty("Content")]
-    public partial class ContentView : Layout
-    {
-        public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentView), null,
-            propertyChanged: (b, o, n) => ((ContentView)b).OnContentChanged((View)o, (View)n));
-
-        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-
-        void OnContentChanged(View oldValue, View newValue)
-        {
-            if (oldValue != null)
-                OnChildRemoved(oldValue);
-            if (newValue != null)
-                OnChildAdded(newValue);
-        }
-
-        internal override IEnumerable<Element> LogicalChildrenInternal
-        {
-            get
-            {
-                if (Content != null)
-                    yield return Content;
-            }
-        }
-
-        protected override void LayoutChildren(double x, double y, double width, double height) { }
     }
 
     public enum StackOrientation { Vertical, Horizontal }
