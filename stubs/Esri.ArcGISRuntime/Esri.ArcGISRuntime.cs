@@ -15,24 +15,16 @@ namespace Esri.ArcGISRuntime
     public static class ArcGISRuntimeEnvironment
     {
         // No key passes this check: the runtime stays unlicensed and the map runs on as with no licence.
-        public static LicenseStatus LicenseStatus { get; private set; } = LicenseStatus.Invalid;
-        public static string RefusedLicenseKey { get; private set; }
-
         public static LicenseStatus SetLicense(string licenseKey)
         {
-            RefusedLicenseKey = licenseKey;
-            return LicenseStatus = LicenseStatus.Invalid;
+            return LicenseStatus.Invalid;
         }
     }
 }
 
 namespace Esri.ArcGISRuntime.Data
 {
-    public interface GeoElement
-    {
-        Geometry.Geometry Geometry { get; }
-        IDictionary<string, object> Attributes { get; }
-    }
+    public interface GeoElement { }
 }
 
 namespace Esri.ArcGISRuntime.Location
@@ -45,8 +37,7 @@ namespace Esri.ArcGISRuntime.Geometry
 {
     public class SpatialReference
     {
-        public SpatialReference(int wkid) { Wkid = wkid; }
-        public int Wkid { get; }
+        public SpatialReference(int wkid) { }
     }
 
     public static class SpatialReferences
@@ -130,12 +121,10 @@ namespace Esri.ArcGISRuntime.Mapping
 
     public class IdentifyGraphicsOverlayResult
     {
-        public IdentifyGraphicsOverlayResult(GraphicsOverlay overlay, IReadOnlyList<Graphic> graphics)
+        public IdentifyGraphicsOverlayResult(IReadOnlyList<Graphic> graphics)
         {
-            GraphicsOverlay = overlay;
             Graphics = graphics;
         }
-        public GraphicsOverlay GraphicsOverlay { get; }
         public IReadOnlyList<Graphic> Graphics { get; }
     }
 }

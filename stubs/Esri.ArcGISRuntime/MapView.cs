@@ -36,7 +36,6 @@ namespace Esri.ArcGISRuntime.Xamarin.Forms
         public bool IsCalloutVisible { get; private set; }
         public CalloutDefinition Callout { get; private set; }
         public GeoElement CalloutElement { get; private set; }
-        public Point CalloutPosition { get; private set; }
 
         double ScreenWidth => Width > 0 ? Width : DefaultWidth;
         double ScreenHeight => Height > 0 ? Height : DefaultHeight;
@@ -72,7 +71,7 @@ namespace Esri.ArcGISRuntime.Xamarin.Forms
                 .Take((int)maximumResults)
                 .Select(x => x.g)
                 .ToList();
-            return Task.FromResult(new IdentifyGraphicsOverlayResult(graphicsOverlay, found));
+            return Task.FromResult(new IdentifyGraphicsOverlayResult(found));
         }
 
         static double Distance(Point a, Point b) => Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
@@ -80,7 +79,6 @@ namespace Esri.ArcGISRuntime.Xamarin.Forms
         public void ShowCalloutForGeoElement(GeoElement element, Point tapPosition, CalloutDefinition definition)
         {
             CalloutElement = element;
-            CalloutPosition = tapPosition;
             Callout = definition;
             IsCalloutVisible = true;
         }

@@ -1,19 +1,11 @@
 // Stand-in for Xamarin.Forms (not served): the controller interfaces renderers use, visual states, Internals helpers.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 namespace Xamarin.Forms
 {
-    public partial interface IElementController
-    {
-        void SetValueFromRenderer(BindableProperty property, object value);
-        void SetValueFromRenderer(BindablePropertyKey propertyKey, object value);
-        ReadOnlyCollection<Element> LogicalChildren { get; }
-        Element RealParent { get; }
-        IEnumerable<Element> Descendants();
-    }
+    public partial interface IElementController { }
 
     public abstract partial class Element : IElementController { }
 
@@ -31,9 +23,6 @@ namespace Xamarin.Forms
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public bool IsPlatformEnabled { get; set; }
-
-        /// <summary>The visual state the element is in ("Normal", "Disabled", "Focused", or what GoToState set).</summary>
-        public string CurrentVisualState { get; internal set; }
 
         protected internal virtual void ChangeVisualState()
         {
@@ -58,7 +47,6 @@ namespace Xamarin.Forms
 
         public static bool GoToState(VisualElement visualElement, string name)
         {
-            visualElement.CurrentVisualState = name;
             return true;
         }
     }

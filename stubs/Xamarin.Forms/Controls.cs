@@ -10,8 +10,7 @@ namespace Xamarin.Forms
     [ContentProperty("Text")]
     public partial class Label : View
     {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Label), null,
-            propertyChanged: (b, o, n) => { if (n != null) b.SetValue(FormattedTextProperty, null); });
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Label), null);
         public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create(nameof(FormattedText), typeof(FormattedString), typeof(Label), null,
             propertyChanging: (b, o, n) => { if (o != null) ((FormattedString)o).Parent = null; },
             propertyChanged: (b, o, n) =>
@@ -19,7 +18,6 @@ namespace Xamarin.Forms
                 if (n == null)
                     return;
                 ((FormattedString)n).Parent = (Label)b;
-                b.SetValue(TextProperty, null);
             });
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Label), -1d,
             defaultValueCreator: b => Device.GetNamedSize(NamedSize.Default, typeof(Label)));
@@ -66,10 +64,6 @@ namespace Xamarin.Forms
 
         /// <summary>The spans' text joined.</summary>
         public override string ToString() => string.Concat(_spans.Select(s => s.Text));
-
-        public static explicit operator string(FormattedString formatted) => formatted.ToString();
-
-        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
     }
 
     [ContentProperty("Text")]

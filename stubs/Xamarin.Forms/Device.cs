@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms (not served): Device (real timers; actions for the main thread wait in a queue
 // until the host's main loop calls Device.RunQueuedActions()),
-// DependencyService and Command. Device.RuntimePlatform is "Android" unless the host sets Device.RuntimePlatform.
+// DependencyService and Command.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,11 +11,6 @@ namespace Xamarin.Forms
 {
     public static partial class Device
     {
-        public const string iOS = "iOS";
-        public const string Android = "Android";
-        public const string UWP = "UWP";
-
-        public static string RuntimePlatform { get; set; } = Android;
         public static bool IsInvokeRequired => false;
 
         static readonly ConcurrentQueue<Action> s_mainThreadActions = new ConcurrentQueue<Action>();
@@ -36,15 +31,7 @@ namespace Xamarin.Forms
             Timer timer = null;
             timer = new Timer(_ =>
             {
-                bool again;
-                try
-                {
-                    again = callback();
-                }
-                catch (Exception)
-                {
-                    again = false;
-                }
+                bool again = callback();
                 if (again)
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 else
@@ -55,22 +42,12 @@ namespace Xamarin.Forms
 
         public static partial class Styles
         {
-            public const string TitleStyleKey = "TitleStyle";
             public const string SubtitleStyleKey = "SubtitleStyle";
-            public const string BodyStyleKey = "BodyStyle";
-            public const string ListItemTextStyleKey = "ListItemTextStyle";
-            public const string ListItemDetailTextStyleKey = "ListItemDetailTextStyle";
-            public const string CaptionStyleKey = "CaptionStyle";
 
             // the platform's own resources, looked up after the application's
             internal static readonly ResourceDictionary SystemResources = new ResourceDictionary
             {
-                { TitleStyleKey, LabelStyle(NamedSize.Title) },
                 { SubtitleStyleKey, LabelStyle(NamedSize.Subtitle) },
-                { BodyStyleKey, LabelStyle(NamedSize.Body) },
-                { CaptionStyleKey, LabelStyle(NamedSize.Caption) },
-                { ListItemTextStyleKey, LabelStyle(NamedSize.Default) },
-                { ListItemDetailTextStyleKey, LabelStyle(NamedSize.Small) },
             };
 
 
@@ -79,43 +56,20 @@ namespace Xamarin.Forms
         }
     }
 
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-
     public static partial class DependencyService
     {
         static readonly object s_lock = new object();
         static readonly List<Type> s_types = new List<Type>();
         static readonly Dictionary<Type, object> s_instances = new Dictionary<Type, object>();
 
-        public static void Register<T>() where T : class => Register(typeof(T));
-
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T
-        {
-            lock (s_lock)
-            {
-                s_types.Insert(0, typeof(TImpl));
-            }
-        }
-
-        static void Register(Type type)
-        {
-            lock (s_lock)
-            {
-                if (!s_types.Contains(type))
-                    s_types.Insert(0, type);
-            }
-        }
-
-        /// <summary>The registered implementation of T (one instance, or a new one), or null.</summary>
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        /// <summary>The registered implementation of T (one instance), or null.</summary>
+        public static T Get<T>() where T : class
         {
             lock (s_lock)
             {
                 Type impl = s_types.Find(t => typeof(T).IsAssignableFrom(t));
                 if (impl == null)
                     return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance)
-                    return (T)Activator.CreateInstance(impl);
                 if (!s_instances.TryGetValue(impl, out object instance))
                     s_instances[impl] = instance = Activator.CreateInstance(impl);
                 return (T)instance;

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (not served): DataTemplate, cells and ListView. ListView.TemplatedItems holds one cell per
+// Stand-in for Xamarin.Forms (not served): DataTemplate, cells and ListView. ListView holds one cell per
 // item of ItemsSource (made from ItemTemplate, BindingContext = the item), remade when the source or its collection changes.
 // A host taps a row with NotifyRowTapped(index) or sets SelectedItem: ItemSelected is raised.
 using System;
@@ -13,13 +13,6 @@ namespace Xamarin.Forms
         readonly Func<object> _loadTemplate;
 
         internal ElementTemplate() { }
-
-        internal ElementTemplate(Type type)
-        {
-            if (type == null)
-                throw new ArgumentNullException(nameof(type));
-            _loadTemplate = () => Activator.CreateInstance(type);
-        }
 
         internal ElementTemplate(Func<object> loadTemplate)
         {
@@ -39,7 +32,6 @@ namespace Xamarin.Forms
     public partial class DataTemplate : ElementTemplate
     {
         public DataTemplate() { }
-        public DataTemplate(Type type) : base(type) { }
         public DataTemplate(Func<object> loadTemplate) : base(loadTemplate) { }
 
     }
@@ -93,13 +85,11 @@ namespace Xamarin.Forms
 
     public partial class SelectedItemChangedEventArgs : EventArgs
     {
-        public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex)
+        public SelectedItemChangedEventArgs(object selectedItem)
         {
             SelectedItem = selectedItem;
-            SelectedItemIndex = selectedItemIndex;
         }
         public object SelectedItem { get; }
-        public int SelectedItemIndex { get; }
     }
 
     public enum SeparatorVisibility { Default, None }
@@ -125,9 +115,6 @@ namespace Xamarin.Forms
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
         public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
-
-        /// <summary>One realized cell per item, in ItemsSource order.</summary>
-        public IReadOnlyList<Cell> TemplatedItems => _cells;
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
 
@@ -187,18 +174,7 @@ namespace Xamarin.Forms
 
         void OnSelectedItemChanged(object item)
         {
-            int index = -1, i = 0;
-            if (item != null && ItemsSource != null)
-                foreach (object o in ItemsSource)
-                {
-                    if (Equals(o, item))
-                    {
-                        index = i;
-                        break;
-                    }
-                    i++;
-                }
-            ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(item, index));
+            ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(item));
         }
 
         /// <summary>A finger tapping row index: selects its item (ItemSelected).</summary>

@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms (not served): Application and the pages. What a host reads or drives:
 //   Application.Current; app.SendStart()/SendSleep()/SendResume() -> OnStart/OnSleep/OnResume;
-//   app.Quit() sets app.IsQuitRequested and raises app.QuitRequested (nothing else ends the process);
-//   page.DisplayAlert(...) records the alert in Page.LastAlert and raises the static Page.AlertRequested event
+//   app.Quit() sets app.IsQuitRequested (nothing else ends the process);
+//   page.DisplayAlert(...) raises the static Page.AlertRequested event
 //   (Internals.AlertArguments: Title, Message, Accept, Cancel). The alert's Task ends when a handler calls
 //   args.SetResult(bool); with no handler subscribed it ends at once with false (as if Cancel was pressed).
 using System;
@@ -18,9 +18,6 @@ namespace Xamarin.Forms
         [Obsolete("IconProperty is obsolete as of 4.0.0. Please use IconImageSourceProperty instead.")]
         public static readonly BindableProperty IconProperty = IconImageSourceProperty;
 
-        /// <summary>The last alert any page displayed.</summary>
-        public static AlertArguments LastAlert { get; private set; }
-
         /// <summary>Raised for every DisplayAlert; the handler answers with args.SetResult.</summary>
         public static event EventHandler<AlertArguments> AlertRequested;
 
@@ -35,7 +32,6 @@ namespace Xamarin.Forms
         public Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
         {
             var args = new AlertArguments(title, message, accept, cancel);
-            LastAlert = args;
             EventHandler<AlertArguments> handler = AlertRequested;
             if (handler == null)
                 args.SetResult(false);
@@ -129,11 +125,9 @@ namespace Xamarin.Forms
     {
         readonly List<Page> _stack = new List<Page>();
 
-        public NavigationPage() { }
         public NavigationPage(Page root) { PushAsync(root); }
 
         public Page CurrentPage => _stack.Count == 0 ? null : _stack[_stack.Count - 1];
-        public Page RootPage => _stack.Count == 0 ? null : _stack[0];
 
         internal override IEnumerable<Element> LogicalChildrenInternal => _stack;
 
@@ -144,18 +138,6 @@ namespace Xamarin.Forms
             OnChildAdded(page);
             OnPropertyChanged(nameof(CurrentPage));
             return Task.CompletedTask;
-        }
-
-        public Task<Page> PopAsync()
-        {
-            if (_stack.Count <= 1)
-                return Task.FromResult<Page>(null);
-            Page page = CurrentPage;
-            OnPropertyChanging(nameof(CurrentPage));
-            _stack.RemoveAt(_stack.Count - 1);
-            OnChildRemoved(page);
-            OnPropertyChanged(nameof(CurrentPage));
-            return Task.FromResult(page);
         }
     }
 
@@ -216,12 +198,9 @@ namespace Xamarin.Forms
         /// <summary>Set by Quit(); the host ends the app when it sees it.</summary>
         public bool IsQuitRequested { get; private set; }
 
-        public event EventHandler QuitRequested;
-
         public void Quit()
         {
             IsQuitRequested = true;
-            QuitRequested?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnStart() { }

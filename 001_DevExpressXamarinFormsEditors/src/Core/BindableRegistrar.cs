@@ -67,10 +67,9 @@ namespace DevExpress.XamarinForms.Core.Internal {
         }
         public BindablePropertyKey CreateBindablePropertyReadOnly<TOwner, TProperty>(Expression<Func<TOwner, TProperty>> getter, TProperty defaultValue = default(TProperty),
             BindingMode defaultBindingMode = BindingMode.OneWay, BindableProperty.ValidateValueDelegate validateValue = null,
-            BindableProperty.BindingPropertyChangedDelegate propertyChanged = null, BindableProperty.BindingPropertyChangingDelegate propertyChanging = null,
-            BindableProperty.CoerceValueDelegate coerceValue = null, BindableProperty.CreateDefaultValueDelegate defaultValueCreator = null) {
+            BindableProperty.BindingPropertyChangedDelegate propertyChanged = null, BindableProperty.BindingPropertyChangingDelegate propertyChanging = null) {
             return BindableProperty.CreateReadOnly(BindableRegistrar.GetPropertyName(getter), typeof(TProperty), typeof(TOwner), defaultValue, defaultBindingMode,
-                validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
+                validateValue, propertyChanged, propertyChanging);
         }
     }
     public interface IBindingContextParent {

@@ -1,4 +1,4 @@
-// Namespaces that first-commit files import without using a type of them in this build.
+// Namespaces that the library's files import and whose types the library does not hold.
 namespace DevExpress.Data.Native { }
 namespace DevExpress.XamarinForms.Core.Data { }
 namespace DevExpress.XamarinForms.Core.Utils.Helpers { }
