@@ -255,10 +255,6 @@ namespace Xamarin.Forms
         public void SetValueFromRenderer(BindableProperty property, object value)
             => SetValueCore(property, value, clearOneWay: false, fromStyle: false);
 
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public void SetValueFromRenderer(BindablePropertyKey propertyKey, object value)
-            => SetValueCore(propertyKey.BindableProperty, value, clearOneWay: false, fromStyle: false);
-
         internal void SetValueFromStyle(BindableProperty property, object value)
             => SetValueCore(property, value, clearOneWay: false, fromStyle: true);
 
@@ -305,9 +301,6 @@ namespace Xamarin.Forms
             OnPropertyChanging(property.PropertyName);
             context.Value = value;
             context.DefaultCreated = false;
-            // push to source for TwoWay / OneWayToSource bindings
-            if (context.Binding != null && !context.Binding.Applying)
-                context.Binding.UpdateSource(value);
             OnPropertyChanged(property.PropertyName);
             property.PropertyChanged?.Invoke(this, oldValue, value);
         }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Reflection;
 
 namespace Xamarin.Forms
@@ -106,44 +105,6 @@ namespace Xamarin.Forms
             return value;
         }
 
-        public void UpdateSource(object value)
-        {
-            if (Mode != BindingMode.TwoWay && Mode != BindingMode.OneWayToSource)
-                return;
-            object obj = Source;
-            if (obj == null || _parts.Count == 0)
-                return;
-            for (int i = 0; i < _parts.Count - 1; i++)
-                if (!TryGetPart(obj, _parts[i], out obj) || obj == null)
-                    return;
-            Part last = _parts[_parts.Count - 1];
-            Type type = GetPartType(obj, last);
-            if (type != null && value != null && !type.IsInstanceOfType(value))
-            {
-                try
-                {
-                    Type t = Nullable.GetUnderlyingType(type) ?? type;
-                    value = t.IsEnum ? Enum.Parse(t, value.ToString()) : System.Convert.ChangeType(value, t, CultureInfo.CurrentCulture);
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-            }
-            Applying = true;
-            try
-            {
-                SetPart(obj, last, value);
-            }
-            finally
-            {
-                Applying = false;
-            }
-        }
-
-        static Type GetPartType(object obj, Part part)
-            => obj.GetType().GetProperty(part.Name, BindingFlags.Public | BindingFlags.Instance)?.PropertyType;
-
         static bool TryGetPart(object obj, Part part, out object value)
         {
             value = null;
@@ -159,13 +120,6 @@ namespace Xamarin.Forms
 
         static PropertyInfo GetProperty(Type type, string name)
             => type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-
-        static void SetPart(object obj, Part part, object value)
-        {
-            PropertyInfo p = GetProperty(obj.GetType(), part.Name);
-            if (p != null && p.CanWrite)
-                p.SetValue(obj, value);
-        }
 
         void Listen(object obj)
         {

@@ -1,9 +1,7 @@
 // Stand-in for Xamarin.Forms (not served): Device (real timers; actions for the main thread wait in a queue
-// until the host's main loop calls Device.RunQueuedActions()),
-// DependencyService and Command.
+// until the host's main loop calls Device.RunQueuedActions()), DependencyService and Command.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Input;
 
@@ -50,7 +48,6 @@ namespace Xamarin.Forms
                 { SubtitleStyleKey, LabelStyle(NamedSize.Subtitle) },
             };
 
-
             static Style LabelStyle(NamedSize size)
                 => new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = GetNamedSize(size, typeof(Label)) } } };
         }
@@ -58,23 +55,8 @@ namespace Xamarin.Forms
 
     public static partial class DependencyService
     {
-        static readonly object s_lock = new object();
-        static readonly List<Type> s_types = new List<Type>();
-        static readonly Dictionary<Type, object> s_instances = new Dictionary<Type, object>();
-
-        /// <summary>The registered implementation of T (one instance), or null.</summary>
-        public static T Get<T>() where T : class
-        {
-            lock (s_lock)
-            {
-                Type impl = s_types.Find(t => typeof(T).IsAssignableFrom(t));
-                if (impl == null)
-                    return null;
-                if (!s_instances.TryGetValue(impl, out object instance))
-                    s_instances[impl] = instance = Activator.CreateInstance(impl);
-                return (T)instance;
-            }
-        }
+        /// <summary>The registered implementation of T, or null: no platform service is registered here.</summary>
+        public static T Get<T>() where T : class => null;
     }
 
     public partial class Command : ICommand

@@ -16,15 +16,10 @@ namespace Xamarin.Forms
 
         public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
 
-
-
         [EditorBrowsable(EditorBrowsableState.Never)]
         public ReadOnlyCollection<Element> LogicalChildren => new ReadOnlyCollection<Element>(new List<Element>(LogicalChildrenInternal));
 
         internal virtual IEnumerable<Element> LogicalChildrenInternal => s_empty;
-
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public Element RealParent => _parent;
 
         public Element Parent
         {
@@ -99,47 +94,14 @@ namespace Xamarin.Forms
             SetValueCore(property, value, clearOneWay: false, fromStyle: false, fromBinding: true);
         }
 
-        /// <summary>Looks a resource up from this element to the root, then the application's resources.</summary>
+        /// <summary>Looks a resource up in the platform's resources.</summary>
         internal bool TryFindResource(string key, out object value)
-        {
-            for (Element e = this; e != null; e = e._parent)
-                if (e is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out value))
-                    return true;
-            Application app = Application.Current;
-            if (app != null && app.IsResourcesCreated && app.Resources.TryGetValue(key, out value))
-                return true;
-            return Device.Styles.SystemResources.TryGetValue(key, out value);
-        }
-
-        // The resources of an IResourcesProvider (Application).
-        internal ResourceDictionary ResourcesCore { get; private set; }
-
-        internal ResourceDictionary GetResources()
-        {
-            if (ResourcesCore == null)
-                ResourcesCore = new ResourceDictionary();
-            return ResourcesCore;
-        }
-
-        internal void SetResources(ResourceDictionary value)
-        {
-            if (ResourcesCore == value)
-                return;
-            OnPropertyChanging(nameof(IResourcesProvider.Resources));
-            ResourcesCore = value;
-            OnPropertyChanged(nameof(IResourcesProvider.Resources));
-        }
+            => Device.Styles.SystemResources.TryGetValue(key, out value);
     }
 
     public static partial class NameScopeExtensions
     {
         public static T FindByName<T>(this Element element, string name) => (T)element.FindByName(name);
-    }
-
-    public partial interface IResourcesProvider
-    {
-        bool IsResourcesCreated { get; }
-        ResourceDictionary Resources { get; set; }
     }
 }
 

@@ -33,7 +33,6 @@ namespace Xamarin.Forms
     {
         public DataTemplate() { }
         public DataTemplate(Func<object> loadTemplate) : base(loadTemplate) { }
-
     }
 
     public abstract partial class DataTemplateSelector : DataTemplate

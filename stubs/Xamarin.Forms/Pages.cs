@@ -141,7 +141,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public partial class Application : Element, IResourcesProvider
+    public partial class Application : Element
     {
         static Application s_current;
         Page _mainPage;
@@ -177,14 +177,6 @@ namespace Xamarin.Forms
         }
 
         public IDictionary<string, object> Properties => _properties;
-
-        public bool IsResourcesCreated => ResourcesCore != null;
-
-        public ResourceDictionary Resources
-        {
-            get => GetResources();
-            set => SetResources(value);
-        }
 
         internal override IEnumerable<Element> LogicalChildrenInternal
         {

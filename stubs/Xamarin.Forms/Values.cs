@@ -38,7 +38,6 @@ namespace Xamarin.Forms
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
 
-
         /// <summary>#RGB, #ARGB, #RRGGBB, #AARRGGBB (the '#' optional).</summary>
         public static Color FromHex(string hex)
         {
