@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Threading;
 using DevExpress.XamarinForms.Core.Themes;
 using DevExpress.XamarinForms.Editors;
 using DevExpress.XamarinForms.Editors.NativeImplementation;
@@ -41,7 +43,21 @@ namespace Example {
             EditorRenderer.Get(combo).Pick(((City[])combo.ItemsSource)[1]);
             Console.WriteLine("ComboBoxEdit: picked -> SelectedValue=" + combo.SelectedValue + " DisplayText='" + combo.DisplayText + "'");
 
-            var date = new DateEdit { DisplayFormat = "yyyy-MM-dd" };
+            var cities = new AutoCompleteEdit { ItemsSourceProvider = new FilteredItemsSourceProvider { SuggestionsSource = new[] { "Bali", "Bandung", "Jakarta" } } };
+            EditorRenderer.Get(cities).Type("ba");
+            Console.WriteLine("AutoCompleteEdit: typed 'ba' -> " + string.Join(", ", cities.ItemsSource.Cast<string>()));
+            var provider = new AsyncItemsSourceProvider();
+            provider.SuggestionsRequested += (s, e) => e.Request = () => new[] { e.Text + "1", e.Text + "2" };
+            var suggest = new AutoCompleteEdit { ItemsSourceProvider = provider };
+            EditorRenderer.Get(suggest).Type("ja");
+            // the main loop: runs what is queued for the main thread until the suggestions are shown
+            while(suggest.ItemsSource == null) {
+                Thread.Sleep(50);
+                Device.RunQueuedActions();
+            }
+            Console.WriteLine("AutoCompleteEdit: typed 'ja', async -> " + string.Join(", ", suggest.ItemsSource.Cast<string>()) + " IsLoadingInProgress=" + suggest.IsLoadingInProgress);
+
+            var date = new DateEdit { DisplayFormat = "{0:yyyy-MM-dd}" };
             EditorRenderer.Get(date).Pick(new DateTime(2020, 8, 17));
             var time = new TimeEdit { TimeFormatMode = TimeFormatMode.HourFormat12 };
             EditorRenderer.Get(time).Pick(new TimeSpan(14, 30, 0));

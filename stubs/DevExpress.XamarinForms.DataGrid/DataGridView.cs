@@ -63,7 +63,10 @@ namespace DevExpress.XamarinForms.DataGrid {
         }
         internal object GetCellValue(object item) => item?.GetType().GetProperty(FieldName)?.GetValue(item);
         // What sorting and grouping compare: the value, or its text where values can't be compared (an ImageSource).
-        internal object GetSortValue(object item) => GetCellValue(item) is object value && !(value is IComparable) ? Convert.ToString(value) : GetCellValue(item);
+        internal object GetSortValue(object item) {
+            object value = GetCellValue(item);
+            return value == null || value is IComparable ? value : Convert.ToString(value);
+        }
         internal bool Matches(object item) {
             string text = Convert.ToString(GetCellValue(item)) ?? "", filter = Convert.ToString(AutoFilterValue);
             return AutoFilterCondition == AutoFilterCondition.Contains
