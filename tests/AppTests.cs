@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 
@@ -15,6 +17,21 @@ using Xunit;
 
 namespace InaCors.Tests
 {
+    // The platform's main loop: runs the actions queued for the main thread; OnMainThread is true inside it.
+    static class MainLoop
+    {
+        [ThreadStatic] static bool running;
+
+        public static bool OnMainThread => running;
+
+        public static void Run()
+        {
+            running = true;
+            Device.RunQueuedActions();
+            running = false;
+        }
+    }
+
     [CollectionDefinition("InaCORS app", DisableParallelization = true)]
     public class AppCollection : ICollectionFixture<InaCorsServerFixture> { }
 
@@ -71,12 +88,21 @@ namespace InaCors.Tests
 
         static void WaitFor(Func<bool> condition, int seconds = 20)
         {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < end)
             {
                 Thread.Sleep(50);
+                MainLoop.Run();
             }
             Assert.True(condition(), "timed out");
+        }
+
+        // Whether the map's overlays were changed off the main loop.
+        static Func<bool> ChangedOffMainThread(MapView map)
+        {
+            bool off = false;
+            map.GraphicsOverlays.CollectionChanged += (s, e) => off |= !MainLoop.OnMainThread;
+            return () => off;
         }
 
         static List<Graphic> Pins(MapView map) => map.GraphicsOverlays.SelectMany(o => o.Graphics.ToArray()).ToList();
@@ -191,6 +217,7 @@ namespace InaCors.Tests
         public void A7_MapShowsAPinPerSiteAndReloadsEveryMinute()
         {
             MapView map = OpenMap(Start(), out _);
+            Func<bool> changedOffMainThread = ChangedOffMainThread(map);
 
             Assert.Equal("BAK1 BAKO CBTN CJKT CPAL CSBY CSMG", PinSites(map));
             Assert.Equal("GreenPin1LargeB.png", PinFile(map, "BAKO"));
@@ -201,6 +228,7 @@ namespace InaCors.Tests
             {
                 WaitFor(() => Pins(map).Count == 7 && PinFile(map, "BAK1") == "GreenPin1LargeB.png", 75);
             }
+            Assert.False(changedOffMainThread());
         }
 
         [Fact]
@@ -232,6 +260,7 @@ namespace InaCors.Tests
         {
             MapView map = OpenMap(Start(), out MapPage page);
             SearchBar bar = Find<SearchBar>(page);
+            Func<bool> changedOffMainThread = ChangedOffMainThread(map);
 
             bar.Text = "jawa";
             bar.OnSearchButtonPressed();
@@ -244,6 +273,8 @@ namespace InaCors.Tests
             bar.Text = "XYZ";
             bar.OnSearchButtonPressed();
             Assert.Equal("Site : XYZ tidak ditemukan", LastAlert().Message);
+            Assert.Equal(("CSBY", ""), (PinSites(map), bar.Text));
+            Assert.False(changedOffMainThread());
 
             Picker picker = Find<Picker>(page);
             picker.SelectedIndex = picker.Items.IndexOf("Provinsi");
@@ -285,10 +316,13 @@ namespace InaCors.Tests
         public void BothPagesParseTheSrgiTableAlike()
         {
             App app = Start();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("id-ID");
             Choose(app, "Site list");
             List<SrgiSite> fromTable = App.srgi;
             Choose(app, "Map");
             List<SrgiSite> fromMap = App.srgi;
+            CultureInfo.CurrentCulture = culture;
 
             Assert.NotSame(fromTable, fromMap);
             Assert.Equal(9, fromMap.Count);
@@ -297,6 +331,20 @@ namespace InaCors.Tests
             Assert.Equal(new[] { "106", "50", "56.0832", "6", "29", "27.7980", "S" }, new[] { bako.BD, bako.BM, bako.BS, bako.LD, bako.LM, bako.LS, bako.LKODE });
             Assert.Equal(158.193, bako.TINGGIELIPSOID);
             Assert.Equal(("JAWA BARAT", "KABUPATEN BOGOR"), (bako.PROVINSI, bako.KOTA));
+
+            // a failed download keeps the table already had
+            string csv = Path.Combine(server.DataPath, "inacorssrgi.csv");
+            File.Move(csv, csv + ".away");
+            try
+            {
+                Choose(app, "Site list");
+                Choose(app, "Map");
+            }
+            finally
+            {
+                File.Move(csv + ".away", csv);
+            }
+            Assert.Same(fromMap, App.srgi);
         }
 
         [Fact]

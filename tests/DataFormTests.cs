@@ -121,6 +121,22 @@ namespace InaCors.Tests
             form.Commit();
             Assert.False(name.HasError);
             Assert.Equal(("Cid", 40, Level.Low), (person.Name, person.Age, person.Level));
+
+            var kinds = new Kinds();
+            var dated = new DataFormView { DataObject = kinds };
+            EditorRenderer.Get(Editor(dated, "Date")).Pick(new DateTime(2021, 3, 4));
+            Environment.SetEnvironmentVariable("TZ", "Asia/Jakarta");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                dated.Commit();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
+            Assert.Equal(new DateTime(2021, 3, 4), kinds.Date);
         }
 
         [Theory]

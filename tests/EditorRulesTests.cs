@@ -120,7 +120,7 @@ namespace InaCors.Tests
         static bool ShowSuggestions(AutoCompleteEdit edit) => SpinWait.SpinUntil(() =>
         {
             Thread.Sleep(50);
-            Device.RunQueuedActions();
+            MainLoop.Run();
             return edit.ItemsSource != null;
         }, 5000);
 
@@ -128,12 +128,14 @@ namespace InaCors.Tests
         public void AsyncItemsSourceProvider_AsksOnlyFromTheThresholdAndAfterTheDelay()
         {
             var requests = new List<string>();
+            bool offMainThread = false;
             var provider = new AsyncItemsSourceProvider { CharacterCountThreshold = 3, RequestDelay = 100 };
             provider.SuggestionsRequested += (s, e) =>
             {
+                offMainThread |= !MainLoop.OnMainThread;
                 lock (requests)
                     requests.Add(e.Text);
-                e.Request = () => new[] { e.Text };
+                e.Request = () => e.Text == "fail" ? throw new InvalidOperationException() : new[] { e.Text };
             };
             var edit = new AutoCompleteEdit { ItemsSourceProvider = provider };
             var r = EditorRenderer.Get(edit);
@@ -144,6 +146,12 @@ namespace InaCors.Tests
             r.Type("abcd");
             Assert.True(ShowSuggestions(edit));
             Assert.Equal(new[] { "abcd" }, requests);
+            Assert.False(edit.IsLoadingInProgress);
+            Assert.False(offMainThread);
+
+            edit.ItemsSource = null;
+            r.Type("fail");
+            Assert.False(ShowSuggestions(edit));
             Assert.False(edit.IsLoadingInProgress);
         }
 
@@ -179,10 +187,11 @@ namespace InaCors.Tests
             gate.Set();
             Assert.True(firstDone.Wait(5000));
             Thread.Sleep(200);
-            Device.RunQueuedActions();
+            MainLoop.Run();
             Assert.Equal(new[] { "ab!" }, edit.ItemsSource.Cast<string>());
             Assert.True(tokens[0].IsCancellationRequested);
             Assert.False(tokens[1].IsCancellationRequested);
+            Assert.False(edit.IsLoadingInProgress);
         }
     }
 }

@@ -166,6 +166,10 @@ namespace InaCors.Tests
             edit.Text = "Jakarta";
             Assert.Equal(new[] { "UserInput", "SuggestionChosen", "chosen Bandung", "submitted Bandung", "ProgrammaticChange" }, log);
             Assert.False(edit.IsDropDownOpen);
+
+            edit.ItemsSourceProvider = null;
+            r.Type("ja");
+            Assert.Equal(new[] { "Bali", "Bandung" }, edit.ItemsSource.Cast<string>());
         }
 
         [Fact]

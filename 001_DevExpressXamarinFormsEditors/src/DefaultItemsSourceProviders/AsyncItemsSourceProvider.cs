@@ -76,8 +76,10 @@ namespace DevExpress.XamarinForms.Editors {
         }
         void SearchTimerCallback(object state) {
             StopTimer();
-            CancelRequest();
-            RunRequest();
+            Device.BeginInvokeOnMainThread(() => {
+                CancelRequest();
+                RunRequest();
+            });
         }
         void CancelRequest() {
             if(CancellationTokenSource == null) return;
@@ -90,10 +92,14 @@ namespace DevExpress.XamarinForms.Editors {
             }
         }
         void RunRequest() {
-            CancellationTokenSource = new CancellationTokenSource();
-            var request = RaiseCreateAsyncItemsSourceRequest(CancellationTokenSource.Token);
+            CancellationToken token;
+            lock(runningRequestCountLock) {
+                CancellationTokenSource = new CancellationTokenSource();
+                token = CancellationTokenSource.Token;
+            }
+            var request = RaiseCreateAsyncItemsSourceRequest(token);
             if(request == null) return;
-            RequestItem.Run(this, request, CancellationTokenSource.Token);
+            RequestItem.Run(this, request, token);
         }
         Func<IEnumerable> RaiseCreateAsyncItemsSourceRequest(CancellationToken cancellationToken) {
             if(SuggestionsRequested == null) return null;
@@ -138,12 +144,20 @@ namespace DevExpress.XamarinForms.Editors {
                     });
                 }, Token);
                 Task completeTask = requestTask.ContinueWith(t => {
+                    _ = t.Exception; // a failed request shows no suggestions and ends loading like any other
                     lock(provider.runningRequestCountLock) {
-                        if(--provider.runningRequestsCount == 0 && provider.CancellationTokenSource != null) {
+                        if(--provider.runningRequestsCount == 0 && provider.CancellationTokenSource != null && provider.CancellationTokenSource.Token == Token) {
                             provider.CancellationTokenSource.Dispose();
                             provider.CancellationTokenSource = null;
                         }
                     }
+                    Device.BeginInvokeOnMainThread(() => {
+                        lock(provider.runningRequestCountLock) {
+                            if(provider.runningRequestsCount == 0) {
+                                editor.IsLoadingInProgress = false;
+                            }
+                        }
+                    });
                 });
                 requestTask.ConfigureAwait(false);
                 completeTask.ConfigureAwait(false);

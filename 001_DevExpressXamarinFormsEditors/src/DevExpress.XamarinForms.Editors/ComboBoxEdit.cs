@@ -239,6 +239,7 @@ namespace DevExpress.XamarinForms.Editors {
             if(SelectedIndex == -1) {
                 SetValueFromRenderer(SelectedItemProperty, null);
                 SetValueFromRenderer(SelectedValueProperty, null);
+                pendingSelectedIndex = -1;
                 pendingSelectedItem = null;
                 pendingSelectedValue = null;
                 return true;
@@ -293,6 +294,7 @@ namespace DevExpress.XamarinForms.Editors {
             if(SelectedValue == null) {
                 SetValueFromRenderer(SelectedItemProperty, null);
                 SetValueFromRenderer(SelectedIndexProperty, -1);
+                pendingSelectedIndex = -1;
                 pendingSelectedValue = null;
                 pendingSelectedItem = null;
                 return true;

@@ -11,7 +11,7 @@ namespace DevExpress.XamarinForms.Editors {
 
         public static readonly BindableProperty ItemsSourceProviderProperty =
             BindableRegistrar<AutoCompleteEdit>.Register(t => t.ItemsSourceProvider)
-                .WhenChanged(t => t.OnItemsSourceProviderChanged())
+                .WhenChanged((t, oldProvider, newProvider) => t.OnItemsSourceProviderChanged(oldProvider))
                 .AsProperty();
 
         public static readonly BindableProperty TextProperty = BindingUtils.Instance.CreateBindableProperty((AutoCompleteEdit t) => t.Text, null, BindingMode.TwoWay);
@@ -128,7 +128,11 @@ namespace DevExpress.XamarinForms.Editors {
         protected override EditBaseStyle CreateDefaultThemeStyle() {
             return new AutoCompleteEditStyle(this);
         }
-        void OnItemsSourceProviderChanged() {
+        void OnItemsSourceProviderChanged(ItemsSourceProviderBase oldProvider) {
+            if(oldProvider != null)
+                oldProvider.Editor = null;
+            if(ItemsSourceProvider == null)
+                return;
             ItemsSourceProvider.Editor = this;
             SetInheritedBindingContext((BindableObject)ItemsSourceProvider, BindingContext);
         }

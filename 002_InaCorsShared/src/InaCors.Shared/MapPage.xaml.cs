@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using RestSharp;
@@ -174,7 +175,7 @@ namespace pelrevan
         private void GetServerHostName()
         {
             var client = new RestClient(App.Address("https://files.example/mobilecors/nrtkserverhostname.txt"));
-            client.Timeout = -1;
+            client.Timeout = 10000;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
             App.serverHostName = response.Content;
@@ -183,9 +184,13 @@ namespace pelrevan
         private void GetInacorsSRGI()
         {
             var client = new RestClient(App.Address("https://files.example/mobilecors/inacorssrgi.csv"));
-            client.Timeout = -1;
+            client.Timeout = 10000;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
+            if (!response.IsSuccessful)
+            {
+                return;
+            }
 
             var inacorsRaw = response.Content;
 
@@ -210,7 +215,7 @@ namespace pelrevan
                     srgiSite.LKODE = vals[9];
                     srgiSite.LDD = vals[10];
                     srgiSite.LDRADIAN = vals[11];
-                    srgiSite.TINGGIELIPSOID = Convert.ToDouble(vals[12]);
+                    srgiSite.TINGGIELIPSOID = Convert.ToDouble(vals[12], CultureInfo.InvariantCulture);
                     srgiSite.PROVINSI = vals[13];
                     srgiSite.KOTA = vals[14];
                     listSrgiSite.Add(srgiSite);
@@ -231,7 +236,7 @@ namespace pelrevan
             {
                 if (response.ResponseStatus == ResponseStatus.Completed && response.Data != null)
                 {
-                    ShowSites(response.Data);
+                    Device.BeginInvokeOnMainThread(() => ShowSites(response.Data));
                 }
             });
         }
@@ -354,7 +359,7 @@ namespace pelrevan
                     Console.WriteLine("print Response Content");
                     if (response.Data != null)
                     {
-                        ShowFindResult(response.Data);
+                        Device.BeginInvokeOnMainThread(() => ShowFindResult(response.Data));
                     }
                 }
             });
@@ -365,7 +370,7 @@ namespace pelrevan
             if (MyMapView != null)
             {
                 bool found = false;
-                overlay.Graphics.Clear();
+                GraphicsOverlay foundOverlay = new GraphicsOverlay();
                 siteCount = 0;
 
                 foreach (Site site in siteResponse.Sites)
@@ -379,7 +384,7 @@ namespace pelrevan
                                 srg.PROVINSI.ToLower().Contains(MySearchBar.Text.ToLower()) )
                             {
                                 Graphic symbol = createGraphicSymbol(site);
-                                overlay.Graphics.Add(symbol);
+                                foundOverlay.Graphics.Add(symbol);
                                 found = true;
                             }
                         }
@@ -392,12 +397,14 @@ namespace pelrevan
                         MyMapView.DismissCallout();
                     }
 
+                    overlay = foundOverlay;
                     MyMapView.GraphicsOverlays.Clear();
                     MyMapView.GraphicsOverlays.Add(overlay);
                 }
                 else
                 {
                     DisplayAlert("search", string.Format("Site : {0} tidak ditemukan", MySearchBar.Text), "Close");
+                    MySearchBar.Text = "";
                 }
             }
         }

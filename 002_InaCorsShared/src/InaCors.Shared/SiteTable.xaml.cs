@@ -77,7 +77,7 @@ namespace pelrevan
         private void GetServerHostName()
         {
             var client = new RestClient(App.Address("https://geodata.example/mobilecors/nrtkserverhostname.txt"));
-            client.Timeout = -1;
+            client.Timeout = 10000;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
             App.serverHostName = response.Content;
@@ -86,9 +86,13 @@ namespace pelrevan
         private void GetInacorsSRGI()
         {
             var client = new RestClient(App.Address("https://geodata.example/mobilecors/inacorssrgi.csv"));
-            client.Timeout = -1;
+            client.Timeout = 10000;
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
+            if (!response.IsSuccessful)
+            {
+                return;
+            }
             String allData = response.Content;
 
             String[] splitLine = allData.Split(new string[] { "\r\n" }, StringSplitOptions.None);

@@ -40,8 +40,8 @@ namespace pelrevan
                         sites.Add(CreateRecord(site));
                     }
                 }
+                Sites = sites;
             }
-            Sites = sites;
         }
 
         public static SiteRecord CreateRecord(Site site)

@@ -50,7 +50,7 @@ namespace DevExpress.XamarinForms.DataForm {
             try {
                 if(newValue is DateTime) {
                     var nvd = (DateTime)newValue;
-                    base.SetValue(nvd.ToLocalTime());
+                    base.SetValue(nvd.Kind == DateTimeKind.Utc ? nvd.ToLocalTime() : nvd);
                 } else {
                     base.SetValue(newValue);
                 }

@@ -7,8 +7,8 @@ namespace DevExpress.XamarinForms.DataForm
         public static string GetNext() {
             lock(lockObject) {
                 lastId++;
+                return lastId.ToString();
             }
-            return lastId.ToString();
         }
     }
 }
