@@ -64,7 +64,7 @@ namespace DevExpress.XamarinForms.Editors.NativeImplementation {
         }
         public void Return() {
             if(element is AutoCompleteEdit autoCompleteEdit)
-                ((IAutoCompleteEditController)autoCompleteEdit).SendQuerySubmited();
+                ((IAutoCompleteEditController)autoCompleteEdit).SendQuerySubmitted();
             ((IEditController)element).SendCompleted();
         }
         public void ClickIcon(string icon) {

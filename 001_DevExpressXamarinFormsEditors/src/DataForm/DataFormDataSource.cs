@@ -107,7 +107,7 @@ namespace DevExpress.XamarinForms.DataForm
 		}
 		public void Dispose()
 		{
-			if (generator != null) generator.OnItemGenerated -= GeneratorOnOnItemGenerated;
+			if (generator != null) generator.OnItemGenerated -= GeneratorOnItemGenerated;
 			if (dataForm != null)
 			{
 				dataForm.PropertyChanging -= DataFormOnPropertyChanging;
@@ -144,11 +144,11 @@ namespace DevExpress.XamarinForms.DataForm
 		}
 		void ResetGenerator()
 		{
-			if (generator != null) generator.OnItemGenerated -= GeneratorOnOnItemGenerated;
+			if (generator != null) generator.OnItemGenerated -= GeneratorOnItemGenerated;
 			generator = DataFormGeneratorProvider.Get(dataForm.DataObject);
-			generator.OnItemGenerated += GeneratorOnOnItemGenerated;
+			generator.OnItemGenerated += GeneratorOnItemGenerated;
 		}
-		void GeneratorOnOnItemGenerated(object sender, DataFormPropertyGenerationEventArgs e)
+		void GeneratorOnItemGenerated(object sender, DataFormPropertyGenerationEventArgs e)
 		{
 			dataForm.RaiseGeneratePropertyItem(e.Item);
 		}

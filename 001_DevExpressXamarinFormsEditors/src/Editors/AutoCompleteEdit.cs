@@ -145,7 +145,7 @@ namespace DevExpress.XamarinForms.Editors {
             SuggestionChosen?.Invoke(this, EventArgs.Empty);
             ExecuteCommand(SuggestionChosenCommand, SuggestionChosenCommandParameter);
         }
-        void IAutoCompleteEditController.SendQuerySubmited() {
+        void IAutoCompleteEditController.SendQuerySubmitted() {
             QuerySubmitted?.Invoke(this, EventArgs.Empty);
             ExecuteCommand(QuerySubmittedCommand, QuerySubmittedCommandParameter);
         }

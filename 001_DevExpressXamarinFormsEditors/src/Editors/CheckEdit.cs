@@ -14,7 +14,7 @@ namespace DevExpress.XamarinForms.Editors {
             .Create<bool?>(e => e.IsChecked)
             .WithDefaultValue(false)
             .WithDefaultBinding(BindingMode.TwoWay)
-            .WhenChanged(e => e.OnCheckedPropertyChagned())
+            .WhenChanged(e => e.OnCheckedPropertyChanged())
             .AsProperty();
 
         public static readonly BindableProperty LabelProperty = builder
@@ -241,7 +241,7 @@ namespace DevExpress.XamarinForms.Editors {
         void OnIndeterminateIconPropertyChanged(object sender, PropertyChangedEventArgs e) {
             RaiseIconSourcePropertyChanged(CheckEditIconType.Indeterminate, e.PropertyName);
         }
-        void OnCheckedPropertyChagned() {
+        void OnCheckedPropertyChanged() {
             RaiseCheckedChanged();
         }
     }

@@ -404,45 +404,45 @@ namespace DevExpress.XamarinForms.Editors {
             add
             {
                 startIconClicked += value;
-                RaiseIconClickedHandledChanged(IconType.Start);
+                RaiseIconClickedHandlerChanged(IconType.Start);
             }
             remove
             {
                 startIconClicked -= value;
-                RaiseIconClickedHandledChanged(IconType.Start);
+                RaiseIconClickedHandlerChanged(IconType.Start);
             }
         }
         public event EventHandler EndIconClicked {
             add {
                 endIconClicked += value;
-                RaiseIconClickedHandledChanged(IconType.End);
+                RaiseIconClickedHandlerChanged(IconType.End);
             }
             remove {
                 endIconClicked -= value;
-                RaiseIconClickedHandledChanged(IconType.End);
+                RaiseIconClickedHandlerChanged(IconType.End);
             }
         }
         public event EventHandler ErrorIconClicked {
             add {
                 errorIconClicked += value;
-                RaiseIconClickedHandledChanged(IconType.Error);
+                RaiseIconClickedHandlerChanged(IconType.Error);
             }
             remove {
                 errorIconClicked -= value;
-                RaiseIconClickedHandledChanged(IconType.Error);
+                RaiseIconClickedHandlerChanged(IconType.Error);
             }
         }
         public event HandledEventHandler ClearIconClicked {
             add {
                 clearIconClicked += value;
-                RaiseIconClickedHandledChanged(IconType.Clear);
+                RaiseIconClickedHandlerChanged(IconType.Clear);
             }
             remove {
                 clearIconClicked -= value;
-                RaiseIconClickedHandledChanged(IconType.Clear);
+                RaiseIconClickedHandlerChanged(IconType.Clear);
             }
         }
-        internal void RaiseIconClickedHandledChanged(IconType iconType) {
+        internal void RaiseIconClickedHandlerChanged(IconType iconType) {
             if (iconsClickedHandlerChanged != null)
                 iconsClickedHandlerChanged(this, new IconClickedEventArgs(iconType));
         }

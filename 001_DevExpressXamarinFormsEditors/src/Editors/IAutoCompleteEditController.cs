@@ -4,6 +4,6 @@ namespace DevExpress.XamarinForms.Editors {
 	interface IAutoCompleteEditController : IItemsController {
 		void SendTextChanged(AutoCompleteEditTextChangeReason reason);
 		void SendSuggestionChosen();
-		void SendQuerySubmited();
+		void SendQuerySubmitted();
 	}
 }

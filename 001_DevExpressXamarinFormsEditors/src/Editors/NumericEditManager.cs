@@ -100,7 +100,7 @@ namespace DevExpress.XamarinForms.Editors
                 if (minValue == value)
                     return;
                 minValue = value;
-                correctMinMax();
+                CorrectMinMax();
                 InternalSetValueAndText(this.value);
             }
         }
@@ -112,7 +112,7 @@ namespace DevExpress.XamarinForms.Editors
                 if (maxValue == value)
                     return;
                 maxValue = value;
-                correctMinMax();
+                CorrectMinMax();
                 InternalSetValueAndText(this.value);
             }
         }
@@ -169,7 +169,7 @@ namespace DevExpress.XamarinForms.Editors
                 return limitedValue;
             return Math.Round(limitedValue, maxDecimalDigitCount, MidpointRounding.AwayFromZero);
         }
-        void correctMinMax()
+        void CorrectMinMax()
         {
             if (minValue > maxValue)
             {
@@ -201,7 +201,7 @@ namespace DevExpress.XamarinForms.Editors
                 else
                     newValue = 0;
             }
-            correctedValue = correctValue(newValue.Value, MinValue, MaxValue, AllowLooping);
+            correctedValue = CorrectValue(newValue.Value, MinValue, MaxValue, AllowLooping);
             if (value != correctedValue)
             {
                 value = correctedValue;
@@ -227,7 +227,7 @@ namespace DevExpress.XamarinForms.Editors
             isProcessing = false;
         }
 
-        decimal correctValue(decimal value, decimal min, decimal max, bool allowLooping)
+        decimal CorrectValue(decimal value, decimal min, decimal max, bool allowLooping)
         {
             if (value < min)
             {

@@ -25,7 +25,7 @@ namespace DevExpress.XamarinForms.Editors {
         public static readonly BindableProperty HidePasswordIconProperty = builder.Create(t => t.HidePasswordIcon)
             .WithDefaultValue(default(ImageSource))
             .WhenChanged((PasswordEdit e, ImageSource o, ImageSource n) => {
-                e.OnIconChanged(o, n, e.OnHidePasswordIconIconPropertyChanged);
+                e.OnIconChanged(o, n, e.OnHidePasswordIconPropertyChanged);
             })
             .AsProperty();
         #endregion HidePasswordIcon  
@@ -71,7 +71,7 @@ namespace DevExpress.XamarinForms.Editors {
         void OnShowPasswordIconPropertyChanged(object sender, PropertyChangedEventArgs e) {
             RaiseIconPropertyChanged(IconType.ShowPassword, e.PropertyName);
         }
-        void OnHidePasswordIconIconPropertyChanged(object sender, PropertyChangedEventArgs e) {
+        void OnHidePasswordIconPropertyChanged(object sender, PropertyChangedEventArgs e) {
             RaiseIconPropertyChanged(IconType.HidePassword, e.PropertyName);
         }
     }

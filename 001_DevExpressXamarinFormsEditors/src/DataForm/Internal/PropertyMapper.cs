@@ -11,7 +11,7 @@ namespace DevExpress.XamarinForms.DataForm.Internal
         }
         public static IPropertyMapper Empty { get; } = new EmptyPropertyMapper();
         class EmptyPropertyMapper : IPropertyMapper {
-            #region IMapPropertyValue
+            #region IPropertyMapper
             public void MapProperties() {
             }
             #endregion
@@ -26,7 +26,7 @@ namespace DevExpress.XamarinForms.DataForm.Internal
 
             TDataFormItem Item { get; }
             TEditor Editor { get; }
-            #region IMapPropertyValue
+            #region IPropertyMapper
             public void RegisterMapping<TPropertyType>(BindableProperty itemProperty, Action<TEditor, TPropertyType> editorSetter) {
                 if(itemProperty.ReturnType != typeof(TPropertyType)) {
                     throw new InvalidOperationException(string.Format("Setter's argument type {0} isn't same as BindableProperty's type {1}.", typeof(TPropertyType), itemProperty.ReturnType));

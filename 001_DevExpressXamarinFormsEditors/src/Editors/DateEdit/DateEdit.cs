@@ -52,11 +52,11 @@ namespace DevExpress.XamarinForms.Editors {
         public event HandledEventHandler DateIconClicked {
             add {
                 this.dateIconClicked += value;
-                RaiseIconClickedHandledChanged(IconType.Date);
+                RaiseIconClickedHandlerChanged(IconType.Date);
             }
             remove {
                 this.dateIconClicked -= value;
-                RaiseIconClickedHandledChanged(IconType.Date);
+                RaiseIconClickedHandlerChanged(IconType.Date);
             }
         }
         HandledEventHandler dateIconClicked;
