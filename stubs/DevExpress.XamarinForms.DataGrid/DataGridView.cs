@@ -136,7 +136,6 @@ namespace DevExpress.XamarinForms.DataGrid {
         public event EventHandler<DataGridGestureEventArgs> LongPress;
         public event EventHandler<DataGridGestureEventArgs> TapConfirmed;
 
-        public int RowCount => rows.Count;
         public object GetItem(int rowHandle) => rowHandle >= 0 ? rows[rowHandle] : null;
         // What the grid shows, top to bottom: group rows and data rows.
         public IReadOnlyList<GridRowInfo> VisibleRows => visibleRows;

@@ -102,7 +102,7 @@ namespace DevExpress.XamarinForms.DataForm
 		public void SortGroupOfItem(DataFormItem item)
 		{
 			if (item == null) return;
-			var groupName = string.IsNullOrEmpty(item.GroupName) ? "<default>" : item.GroupName;
+			var groupName = string.IsNullOrEmpty(item.GroupName) ? DataFormGroup.DefaultGroupName : item.GroupName;
 			GroupToItems[groupName]?.Sort();
 		}
 		public void Dispose()
@@ -157,16 +157,16 @@ namespace DevExpress.XamarinForms.DataForm
 			UnsubscribeGroups(dataForm.Groups);
 			dataForm.GroupsInternal.BeginUpdate();
 
-			foreach (var i in dataForm.Items)
+			foreach (var item in dataForm.Items)
 			{
-				if (i == null) continue;
+				if (item == null) continue;
 
-				var groupName = i.GetGroupName();
+				var groupName = item.GetGroupName();
 				if (dataForm.Groups.Any(g => g.GroupName == groupName)) continue;
 
-				var group = groupName == "<default>"
+				var group = groupName == DataFormGroup.DefaultGroupName
 						? DataFormGroup.DefaultGroup()
-						: new DataFormGroup(GetGroupName(i));
+						: new DataFormGroup(GetGroupName(item));
 
 				dataForm.Groups.Add(group);
 			}
@@ -205,7 +205,7 @@ namespace DevExpress.XamarinForms.DataForm
 		{
 			if (item == null) return null;
 
-			return string.IsNullOrEmpty(item.GroupName) ? "<default>" : item.GroupName;
+			return string.IsNullOrEmpty(item.GroupName) ? DataFormGroup.DefaultGroupName : item.GroupName;
 		}
 		void AddItemsToCache(IList itemsForAdd)
 		{
@@ -283,10 +283,10 @@ namespace DevExpress.XamarinForms.DataForm
 		}
 		void HandleDataObjectChanged()
 		{
-			var tmp = !generator.AreDataObjectsHasSameTypes(dataForm.DataObject);
+			var dataObjectTypeChanged = !generator.AreDataObjectsHasSameTypes(dataForm.DataObject);
 			ResetGenerator();
 
-			if (tmp)
+			if (dataObjectTypeChanged)
 			{
 				ItemsAutoGeneration(dataForm);
 				return;

@@ -134,7 +134,7 @@ namespace DevExpress.XamarinForms.Editors {
             if(ItemsSourceProvider == null)
                 return;
             ItemsSourceProvider.Editor = this;
-            SetInheritedBindingContext((BindableObject)ItemsSourceProvider, BindingContext);
+            SetInheritedBindingContext(ItemsSourceProvider, BindingContext);
         }
         void IAutoCompleteEditController.SendTextChanged(AutoCompleteEditTextChangeReason reason) {
             AutoCompleteEditTextChangedEventArgs args = new AutoCompleteEditTextChangedEventArgs(reason);

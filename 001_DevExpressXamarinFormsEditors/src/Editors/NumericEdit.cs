@@ -16,10 +16,10 @@ namespace DevExpress.XamarinForms.Editors {
             .WithDefaultBinding(BindingMode.TwoWay)
             .AsProperty();
         public static readonly BindableProperty MinValueProperty = BindableRegistrar<NumericEdit>.Register(x => x.MinValue)
-            .WithDefaultValue(new decimal(-1,-1,-1,true,0))
+            .WithDefaultValue(decimal.MinValue)
             .AsProperty();
         public static readonly BindableProperty MaxValueProperty = BindableRegistrar<NumericEdit>.Register(x => x.MaxValue)
-            .WithDefaultValue(new decimal(-1, -1, -1, false, 0))
+            .WithDefaultValue(decimal.MaxValue)
             .AsProperty();
         public static readonly BindableProperty StepValueProperty = BindableRegistrar<NumericEdit>.Register(x => x.StepValue)
             .WithDefaultValue(decimal.One)

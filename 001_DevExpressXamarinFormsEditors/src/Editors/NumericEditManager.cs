@@ -20,9 +20,9 @@ namespace DevExpress.XamarinForms.Editors
         #region Properties
         public NumericEditManager()
         {
-            value = new decimal(0);
-            minValue = new decimal(-1, -1, -1, true, 0);
-            maxValue = new decimal(-1, -1, -1, false, 0);
+            value = decimal.Zero;
+            minValue = decimal.MinValue;
+            maxValue = decimal.MaxValue;
             culture = new CultureInfo(CultureInfo.CurrentCulture.Name, true);
             DecimalSeparator = culture.NumberFormat.NumberDecimalSeparator;
         }

@@ -69,8 +69,6 @@ namespace pelrevan
             PullToRefreshCommand = new Command(ExecutePullToRefreshCommand);
 
 
-            int rowCount = sitetable.RowCount;
-            int columnCount = sitetable.Columns.Count;
 
         }
 
@@ -105,22 +103,22 @@ namespace pelrevan
                     if (!dataLine.Equals(""))
                     {
                         SrgiSite site = new SrgiSite();
-                        String[] splitFileds = dataLine.Split(',');
-                        site.SITE = splitFileds[0];
-                        site.BD = splitFileds[1];
-                        site.BM = splitFileds[2];
-                        site.BS = splitFileds[3];
-                        site.BDD = splitFileds[4];
-                        site.BDRADIAN = splitFileds[5];
-                        site.LD = splitFileds[6];
-                        site.LM = splitFileds[7];
-                        site.LS = splitFileds[8];
-                        site.LKODE = splitFileds[9];
-                        site.LDD = splitFileds[10];
-                        site.LDRADIAN = splitFileds[11];
-                        site.TINGGIELIPSOID = Convert.ToDouble(splitFileds[12], CultureInfo.InvariantCulture);
-                        site.PROVINSI = splitFileds[13];
-                        site.KOTA = splitFileds[14];
+                        String[] splitFields = dataLine.Split(',');
+                        site.SITE = splitFields[0];
+                        site.BD = splitFields[1];
+                        site.BM = splitFields[2];
+                        site.BS = splitFields[3];
+                        site.BDD = splitFields[4];
+                        site.BDRADIAN = splitFields[5];
+                        site.LD = splitFields[6];
+                        site.LM = splitFields[7];
+                        site.LS = splitFields[8];
+                        site.LKODE = splitFields[9];
+                        site.LDD = splitFields[10];
+                        site.LDRADIAN = splitFields[11];
+                        site.TINGGIELIPSOID = Convert.ToDouble(splitFields[12], CultureInfo.InvariantCulture);
+                        site.PROVINSI = splitFields[13];
+                        site.KOTA = splitFields[14];
                         siteList.Add(site);
                     }
                 }

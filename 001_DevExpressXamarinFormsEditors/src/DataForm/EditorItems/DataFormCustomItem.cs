@@ -19,7 +19,7 @@ namespace DevExpress.XamarinForms.DataForm {
                     }
                     if(newValue != null) {
                         if(newValue is Element)
-                            ((Element)newValue).Parent = (Element)item;
+                            ((Element)newValue).Parent = item;
                     }
                 });
         public View EditorView {

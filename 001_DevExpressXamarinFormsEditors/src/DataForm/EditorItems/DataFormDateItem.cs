@@ -9,10 +9,10 @@ namespace DevExpress.XamarinForms.DataForm {
         DataFormTextItemBase
     {
         static DataFormDateItem() {
-            var c = BindableRegistrar.New<DataFormDateItem>();
-            MinDateProperty = c.Create(it => it.MinDate).WithDefaultValue(DateTime.MinValue).AsProperty();
-            MaxDateProperty = c.Create(it => it.MaxDate).WithDefaultValue(DateTime.MaxValue).AsProperty();
-            AutofillContentTypeProperty = c.Create(it => it.AutofillContentType).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormDateItem>();
+            MinDateProperty = registrar.Create(it => it.MinDate).WithDefaultValue(DateTime.MinValue).AsProperty();
+            MaxDateProperty = registrar.Create(it => it.MaxDate).WithDefaultValue(DateTime.MaxValue).AsProperty();
+            AutofillContentTypeProperty = registrar.Create(it => it.AutofillContentType).AsProperty();
         }
         public static readonly BindableProperty MinDateProperty;
         public static readonly BindableProperty MaxDateProperty;
@@ -49,8 +49,8 @@ namespace DevExpress.XamarinForms.DataForm {
         public override void SetValue(object newValue) {
             try {
                 if(newValue is DateTime) {
-                    var nvd = (DateTime)newValue;
-                    base.SetValue(nvd.Kind == DateTimeKind.Utc ? nvd.ToLocalTime() : nvd);
+                    var date = (DateTime)newValue;
+                    base.SetValue(date.Kind == DateTimeKind.Utc ? date.ToLocalTime() : date);
                 } else {
                     base.SetValue(newValue);
                 }
@@ -69,12 +69,12 @@ namespace DevExpress.XamarinForms.DataForm {
         internal override IPropertyMapper RegisterMapper(VisualElement editor) {
             var dateEdit = (DateEdit)editor;
 
-            var m = PropertyMapper.Create<DataFormDateItem, DateEdit>(this, dateEdit);
-            m.RegisterMapping(DataFormDateItem.MinDateProperty, (e, v) => e.MinDate = v);
-            m.RegisterMapping(DataFormDateItem.MaxDateProperty, (e, v) => e.MaxDate = v);
-            m.RegisterMapping(DataFormDateItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
-            m.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
-            return m;
+            var mapper = PropertyMapper.Create<DataFormDateItem, DateEdit>(this, dateEdit);
+            mapper.RegisterMapping(DataFormDateItem.MinDateProperty, (e, v) => e.MinDate = v);
+            mapper.RegisterMapping(DataFormDateItem.MaxDateProperty, (e, v) => e.MaxDate = v);
+            mapper.RegisterMapping(DataFormDateItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
+            mapper.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
+            return mapper;
         }
     }
 }

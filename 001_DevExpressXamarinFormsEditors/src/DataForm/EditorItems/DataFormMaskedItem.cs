@@ -8,12 +8,12 @@ namespace DevExpress.XamarinForms.DataForm {
         DataFormTextItemWithAffixBase
     {
         static DataFormMaskedItem() {
-            var c = BindableRegistrar.New<DataFormMaskedItem>();
-            MaskProperty = c.Create(p => p.Mask).AsProperty();
-            AutofillContentTypeProperty = c.Create(p => p.AutofillContentType).AsProperty();
-            MaskPlaceholderCharProperty = c.Create(p => p.MaskPlaceholderChar).WithDefaultValue('_').AsProperty();
-            MaxCharacterCountProperty = c.Create(p => p.MaxCharacterCount).AsProperty();
-            MaxCharacterCountOverflowModeProperty = c.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormMaskedItem>();
+            MaskProperty = registrar.Create(p => p.Mask).AsProperty();
+            AutofillContentTypeProperty = registrar.Create(p => p.AutofillContentType).AsProperty();
+            MaskPlaceholderCharProperty = registrar.Create(p => p.MaskPlaceholderChar).WithDefaultValue('_').AsProperty();
+            MaxCharacterCountProperty = registrar.Create(p => p.MaxCharacterCount).AsProperty();
+            MaxCharacterCountOverflowModeProperty = registrar.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
         }
         public static readonly BindableProperty MaskProperty;
         public static readonly BindableProperty MaskPlaceholderCharProperty;
@@ -64,23 +64,22 @@ namespace DevExpress.XamarinForms.DataForm {
 
         internal override System.Type GetDefaultPropertyType() => typeof(string);
         protected override void ApplyDisplayFormat(VisualElement editor, string displayFormat) {
-            var e = editor as TextEdit;
-            e.DisplayFormat = displayFormat;
+            (editor as TextEdit).DisplayFormat = displayFormat;
         }
         internal override IPropertyMapper RegisterMapper(VisualElement editor) {
             var textEdit = (TextEdit)editor;
 
-            var m = PropertyMapper.Create<DataFormMaskedItem, TextEdit>(this, textEdit);
-            m.RegisterMapping(DataFormMaskedItem.MaskProperty, (e, v) => e.Mask = v);
-            m.RegisterMapping(DataFormMaskedItem.MaskPlaceholderCharProperty, (e, v) => e.MaskPlaceholderChar = v);
-            m.RegisterMapping(DataFormMaskedItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
-            m.RegisterMapping(DataFormMaskedItem.MaxCharacterCountProperty, (e, v) => e.MaxCharacterCount = v);
-            m.RegisterMapping(DataFormMaskedItem.MaxCharacterCountOverflowModeProperty, (e, v) => e.MaxCharacterCountOverflowMode = v);
-            m.RegisterMapping(DataFormTextItemWithAffixBase.PrefixProperty, (e, v) => e.Prefix = v);
-            m.RegisterMapping(DataFormTextItemWithAffixBase.SuffixProperty, (e, v) => e.Suffix = v);
-            m.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
-            m.RegisterMapping(DataFormTextItemBase.KeyboardProperty, (e, v) => e.Keyboard = v);
-            return m;
+            var mapper = PropertyMapper.Create<DataFormMaskedItem, TextEdit>(this, textEdit);
+            mapper.RegisterMapping(DataFormMaskedItem.MaskProperty, (e, v) => e.Mask = v);
+            mapper.RegisterMapping(DataFormMaskedItem.MaskPlaceholderCharProperty, (e, v) => e.MaskPlaceholderChar = v);
+            mapper.RegisterMapping(DataFormMaskedItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
+            mapper.RegisterMapping(DataFormMaskedItem.MaxCharacterCountProperty, (e, v) => e.MaxCharacterCount = v);
+            mapper.RegisterMapping(DataFormMaskedItem.MaxCharacterCountOverflowModeProperty, (e, v) => e.MaxCharacterCountOverflowMode = v);
+            mapper.RegisterMapping(DataFormTextItemWithAffixBase.PrefixProperty, (e, v) => e.Prefix = v);
+            mapper.RegisterMapping(DataFormTextItemWithAffixBase.SuffixProperty, (e, v) => e.Suffix = v);
+            mapper.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
+            mapper.RegisterMapping(DataFormTextItemBase.KeyboardProperty, (e, v) => e.Keyboard = v);
+            return mapper;
         }
     }
 }

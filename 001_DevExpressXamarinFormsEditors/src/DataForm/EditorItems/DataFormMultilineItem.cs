@@ -8,12 +8,12 @@ namespace DevExpress.XamarinForms.DataForm {
         DataFormTextItemBase
     {
         static DataFormMultilineItem() {
-            var c = BindableRegistrar.New<DataFormMultilineItem>();
-            MinLineCountProperty = c.Create(it => it.MinLineCount).AsProperty();
-            MaxLineCountProperty = c.Create(it => it.MaxLineCount).WithDefaultValue(int.MaxValue).AsProperty();
-            AutofillContentTypeProperty = c.Create(it => it.AutofillContentType).AsProperty();
-            MaxCharacterCountProperty = c.Create(p => p.MaxCharacterCount).AsProperty();
-            MaxCharacterCountOverflowModeProperty = c.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormMultilineItem>();
+            MinLineCountProperty = registrar.Create(it => it.MinLineCount).AsProperty();
+            MaxLineCountProperty = registrar.Create(it => it.MaxLineCount).WithDefaultValue(int.MaxValue).AsProperty();
+            AutofillContentTypeProperty = registrar.Create(it => it.AutofillContentType).AsProperty();
+            MaxCharacterCountProperty = registrar.Create(p => p.MaxCharacterCount).AsProperty();
+            MaxCharacterCountOverflowModeProperty = registrar.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
         }
         public static readonly BindableProperty MinLineCountProperty;
         public static readonly BindableProperty MaxLineCountProperty;
@@ -65,15 +65,15 @@ namespace DevExpress.XamarinForms.DataForm {
         internal override IPropertyMapper RegisterMapper(VisualElement editor) {
             var multilineEdit = (MultilineEdit)editor;
 
-            var m = PropertyMapper.Create<DataFormMultilineItem, MultilineEdit>(this, multilineEdit);
-            m.RegisterMapping(DataFormMultilineItem.MinLineCountProperty, (e, v) => e.MinLineCount = v);
-            m.RegisterMapping(DataFormMultilineItem.MaxLineCountProperty, (e, v) => e.MaxLineCount = v);
-            m.RegisterMapping(DataFormMultilineItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
-            m.RegisterMapping(DataFormMultilineItem.MaxCharacterCountProperty, (e, v) => e.MaxCharacterCount = v);
-            m.RegisterMapping(DataFormMultilineItem.MaxCharacterCountOverflowModeProperty, (e, v) => e.MaxCharacterCountOverflowMode = v);
-            m.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
-            m.RegisterMapping(DataFormTextItemBase.KeyboardProperty, (e, v) => e.Keyboard = v);
-            return m;
+            var mapper = PropertyMapper.Create<DataFormMultilineItem, MultilineEdit>(this, multilineEdit);
+            mapper.RegisterMapping(DataFormMultilineItem.MinLineCountProperty, (e, v) => e.MinLineCount = v);
+            mapper.RegisterMapping(DataFormMultilineItem.MaxLineCountProperty, (e, v) => e.MaxLineCount = v);
+            mapper.RegisterMapping(DataFormMultilineItem.AutofillContentTypeProperty, (e, v) => e.AutofillContentType = v);
+            mapper.RegisterMapping(DataFormMultilineItem.MaxCharacterCountProperty, (e, v) => e.MaxCharacterCount = v);
+            mapper.RegisterMapping(DataFormMultilineItem.MaxCharacterCountOverflowModeProperty, (e, v) => e.MaxCharacterCountOverflowMode = v);
+            mapper.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (e, v) => e.PlaceholderText = v);
+            mapper.RegisterMapping(DataFormTextItemBase.KeyboardProperty, (e, v) => e.Keyboard = v);
+            return mapper;
         }
     }
 }

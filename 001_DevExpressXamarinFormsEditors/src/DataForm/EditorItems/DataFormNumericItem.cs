@@ -19,16 +19,16 @@ namespace DevExpress.XamarinForms.DataForm {
         public static readonly BindableProperty AutofillContentTypeProperty;
 
         static DataFormNumericItem() {
-            var r = BindableRegistrar.New<DataFormNumericItem>();
-            AllowLoopingProperty = r.Create(x => x.AllowLooping).AsProperty();
-            StepValueProperty = r.Create(x => x.StepValue).AsProperty();
-            MinValueProperty = r.Create(x => x.MinValue).AsProperty();
-            MaxValueProperty = r.Create(x => x.MaxValue).AsProperty();
-            MaxDecimalDigitCountProperty = r.Create(x => x.MaxDecimalDigitCount).AsProperty();
-            SelectValueOnFocusProperty = r.Create(x => x.SelectValueOnFocus).AsProperty();
-            AllowNullValueProperty = r.Create(x => x.AllowNullValue).AsProperty();
-            UpDownIconAlignmentProperty = r.Create(x => x.UpDownIconAlignment).AsProperty();
-            IsUpDownIconVisibleProperty = r.Create(x => x.IsUpDownIconVisible).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormNumericItem>();
+            AllowLoopingProperty = registrar.Create(x => x.AllowLooping).AsProperty();
+            StepValueProperty = registrar.Create(x => x.StepValue).AsProperty();
+            MinValueProperty = registrar.Create(x => x.MinValue).AsProperty();
+            MaxValueProperty = registrar.Create(x => x.MaxValue).AsProperty();
+            MaxDecimalDigitCountProperty = registrar.Create(x => x.MaxDecimalDigitCount).AsProperty();
+            SelectValueOnFocusProperty = registrar.Create(x => x.SelectValueOnFocus).AsProperty();
+            AllowNullValueProperty = registrar.Create(x => x.AllowNullValue).AsProperty();
+            UpDownIconAlignmentProperty = registrar.Create(x => x.UpDownIconAlignment).AsProperty();
+            IsUpDownIconVisibleProperty = registrar.Create(x => x.IsUpDownIconVisible).AsProperty();
         }
 
         public bool AllowLooping {

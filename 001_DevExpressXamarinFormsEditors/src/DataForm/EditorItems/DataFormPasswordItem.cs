@@ -15,10 +15,10 @@ namespace DevExpress.XamarinForms.DataForm {
         public static readonly BindableProperty MaxCharacterCountOverflowModeProperty;
 
         static DataFormPasswordItem() {
-            var r = BindableRegistrar.New<DataFormPasswordItem>();
-            AutofillContentTypeProperty = r.Create(p => p.AutofillContentType).AsProperty();
-            MaxCharacterCountProperty = r.Create(p => p.MaxCharacterCount).AsProperty();
-            MaxCharacterCountOverflowModeProperty = r.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormPasswordItem>();
+            AutofillContentTypeProperty = registrar.Create(p => p.AutofillContentType).AsProperty();
+            MaxCharacterCountProperty = registrar.Create(p => p.MaxCharacterCount).AsProperty();
+            MaxCharacterCountOverflowModeProperty = registrar.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
         }
 
         public PasswordAutofillContentType AutofillContentType {

@@ -12,12 +12,12 @@ namespace DevExpress.XamarinForms.DataForm {
         public static readonly BindableProperty ThumbColorProperty;
 
         static DataFormSwitchItem() {
-            var r = BindableRegistrar.New<DataFormSwitchItem>();
-            EditorHorizontalAlignmentProperty = r.Create(it => it.EditorHorizontalAlignment)
+            var registrar = BindableRegistrar.New<DataFormSwitchItem>();
+            EditorHorizontalAlignmentProperty = registrar.Create(it => it.EditorHorizontalAlignment)
                 .WithDefaultValue(LayoutAlignment.Start)
                 .AsProperty();
-            OnColorProperty = r.Create(it => it.OnColor).AsProperty();
-            ThumbColorProperty = r.Create(it => it.ThumbColor).AsProperty();
+            OnColorProperty = registrar.Create(it => it.OnColor).AsProperty();
+            ThumbColorProperty = registrar.Create(it => it.ThumbColor).AsProperty();
         }
 
         internal override EditorType EditorType { get { return EditorType.Switch; } }

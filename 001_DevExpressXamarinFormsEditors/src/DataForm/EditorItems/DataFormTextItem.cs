@@ -15,10 +15,10 @@ namespace DevExpress.XamarinForms.DataForm {
         public static readonly BindableProperty MaxCharacterCountOverflowModeProperty;
 
         static DataFormTextItem() {
-            var r = BindableRegistrar.New<DataFormTextItem>();
-            AutofillContentTypeProperty = r.Create(it => it.AutofillContentType).AsProperty();
-            MaxCharacterCountProperty = r.Create(p => p.MaxCharacterCount).AsProperty();
-            MaxCharacterCountOverflowModeProperty = r.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
+            var registrar = BindableRegistrar.New<DataFormTextItem>();
+            AutofillContentTypeProperty = registrar.Create(it => it.AutofillContentType).AsProperty();
+            MaxCharacterCountProperty = registrar.Create(p => p.MaxCharacterCount).AsProperty();
+            MaxCharacterCountOverflowModeProperty = registrar.Create(p => p.MaxCharacterCountOverflowMode).AsProperty();
         }
 
         public AutofillContentType AutofillContentType {

@@ -55,7 +55,7 @@ namespace DevExpress.XamarinForms.DataForm {
 
         internal override IPropertyMapper RegisterMapper(VisualElement editor) {
             IPropertyMapper<TimeEdit> mapper = PropertyMapper.Create<DataFormTimeItem, TimeEdit>(this, (TimeEdit)editor);
-            mapper.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (datapicker, value) => datapicker.PlaceholderText = value);
+            mapper.RegisterMapping(DataFormTextItemBase.PlaceholderProperty, (timeEdit, value) => timeEdit.PlaceholderText = value);
             return mapper;
         }
     }

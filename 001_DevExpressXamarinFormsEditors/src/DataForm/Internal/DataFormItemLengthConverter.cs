@@ -25,9 +25,9 @@ namespace DevExpress.XamarinForms.DataForm.Internal {
                 result = new DataFormItemLength(1.0, DataFormItemLengthUnitType.Star);
                 return true;
             }
-            double result_double;
-            if(value.EndsWith("*", StringComparison.Ordinal) && double.TryParse(value.Substring(0, value.Length - 1), NumberStyles.Number, CultureInfo.InvariantCulture, out result_double)) {
-                result = new DataFormItemLength(result_double, DataFormItemLengthUnitType.Star);
+            double starValue;
+            if(value.EndsWith("*", StringComparison.Ordinal) && double.TryParse(value.Substring(0, value.Length - 1), NumberStyles.Number, CultureInfo.InvariantCulture, out starValue)) {
+                result = new DataFormItemLength(starValue, DataFormItemLengthUnitType.Star);
                 return true;
             }
             return false;

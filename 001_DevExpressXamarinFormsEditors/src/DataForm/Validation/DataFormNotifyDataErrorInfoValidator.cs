@@ -12,12 +12,11 @@ namespace DevExpress.XamarinForms.DataForm.Validation {
             IEnumerable errors = dataErrorInfo.GetErrors(formItem.PropertyAccessor?.PropertyName);
             if (errors != null) {
                 StringBuilder messages = new StringBuilder();
-                string s = System.Environment.NewLine;
                 bool first = true;
                 foreach (var error in errors) {
                     if (error == null)
                         continue;
-                    if (!first) messages.Append(s);
+                    if (!first) messages.Append(System.Environment.NewLine);
                     messages.Append(error.ToString());
                     first = false;
                 }

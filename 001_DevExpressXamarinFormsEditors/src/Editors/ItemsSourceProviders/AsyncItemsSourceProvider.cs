@@ -108,12 +108,12 @@ namespace DevExpress.XamarinForms.Editors {
             return e.Request;
         }
         private class RequestItem {
-            public static void Run(AsyncItemsSourceProvider behavior, Func<IEnumerable> request, CancellationToken token) {
-                new RequestItem(behavior, request, token).Run();
+            public static void Run(AsyncItemsSourceProvider provider, Func<IEnumerable> request, CancellationToken token) {
+                new RequestItem(provider, request, token).Run();
             }
-            private RequestItem(AsyncItemsSourceProvider behavior, Func<IEnumerable> request, CancellationToken token) {
-                provider = behavior;
-                editor = behavior.Editor;
+            private RequestItem(AsyncItemsSourceProvider provider, Func<IEnumerable> request, CancellationToken token) {
+                this.provider = provider;
+                editor = provider.Editor;
                 Request = request;
                 Token = token;
             }

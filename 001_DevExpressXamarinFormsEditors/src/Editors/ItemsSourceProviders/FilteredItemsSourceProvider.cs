@@ -105,24 +105,21 @@ namespace DevExpress.XamarinForms.Editors {
             }
         }
         bool AnyPropertyStartsWith(object item, string filterText) {
-            var i = 0;
-            for(; i < filterProperties.Length; ++i) {
+            for(int i = 0; i < filterProperties.Length; ++i) {
                 if(GetPropertyValueAsString(item, filterProperties[i]).StartsWith(filterText, FilterComparisonType))
                     return true;
             }
             return false;
         }
         bool AnyPropertyContains(object item, string filterText) {
-            var i = 0;
-            for(; i < filterProperties.Length; ++i) {
+            for(int i = 0; i < filterProperties.Length; ++i) {
                 if(GetPropertyValueAsString(item, filterProperties[i]).IndexOf(filterText, FilterComparisonType) >= 0)
                     return true;
             }
             return false;
         }
         bool AnyPropertyEndsWith(object item, string filterText) {
-            var i = 0;
-            for(; i < filterProperties.Length; ++i) {
+            for(int i = 0; i < filterProperties.Length; ++i) {
                 if(GetPropertyValueAsString(item, filterProperties[i]).EndsWith(filterText, FilterComparisonType))
                     return true;
             }
