@@ -35,7 +35,7 @@ namespace InaCors.Tests
     [CollectionDefinition("InaCORS app", DisableParallelization = true)]
     public class AppCollection : ICollectionFixture<InaCorsServerFixture> { }
 
-    // The app's jobs A1-A10 through App as the platform starts it, against stubs/InaCorsServer.
+    // The app through App as the platform starts it, against stubs/InaCorsServer.
     [Collection("InaCORS app")]
     public class AppTests : IDisposable
     {
@@ -128,7 +128,7 @@ namespace InaCors.Tests
             grid.VisibleRows.First(r => !r.IsGroupRow && ((SiteRecord)r.Item).Sitecode == site).RowHandle;
 
         [Fact]
-        public void A1_StartShowsTheMenuAndHome()
+        public void StartShowsTheMenuAndHome()
         {
             App app = Start();
 
@@ -141,7 +141,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A2_MenuShowsThePageOfTheItem()
+        public void MenuShowsThePageOfTheItem()
         {
             App app = Start();
 
@@ -155,7 +155,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A3_SiteListGroupsSortsAndFilters()
+        public void SiteListGroupsSortsAndFilters()
         {
             DataGridView grid = Find<DataGridView>(Choose(Start(), "Site list"));
 
@@ -170,7 +170,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A4_TapOnRowShowsSiteInfo()
+        public void TapOnRowShowsSiteInfo()
         {
             DataGridView grid = Find<DataGridView>(Choose(Start(), "Site list"));
 
@@ -187,7 +187,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A5_LongPressOnColumnGroupsByIt()
+        public void LongPressOnColumnGroupsByIt()
         {
             DataGridView grid = Find<DataGridView>(Choose(Start(), "Site list"));
 
@@ -200,7 +200,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A6_PullToRefreshReloadsTheSites()
+        public void PullToRefreshReloadsTheSites()
         {
             DataGridView grid = Find<DataGridView>(Choose(Start(), "Site list"));
             using (server.Edit("sites.json", "\"CPAL\", \"networkServerHostName\": \"nrtk1.inacors.local\", \"receivingData\": false",
@@ -214,7 +214,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A7_MapShowsAPinPerSiteAndReloadsEveryMinute()
+        public void MapShowsAPinPerSiteAndReloadsEveryMinute()
         {
             MapView map = OpenMap(Start(), out _);
             Func<bool> changedOffMainThread = ChangedOffMainThread(map);
@@ -232,7 +232,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A8_TapOnPinShowsCalloutWhoseButtonShowsSiteInfo()
+        public void TapOnPinShowsCalloutWhoseButtonShowsSiteInfo()
         {
             MapView map = OpenMap(Start(), out _);
 
@@ -256,7 +256,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A9_SearchShowsMatchingPinsAndPickerSetsPlaceholder()
+        public void SearchShowsMatchingPinsAndPickerSetsPlaceholder()
         {
             MapView map = OpenMap(Start(), out MapPage page);
             SearchBar bar = Find<SearchBar>(page);
@@ -282,7 +282,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void A10_LogOutSignsOutAndEndsTheApp()
+        public void LogOutSignsOutAndEndsTheApp()
         {
             App app = Start();
             App.Login();

@@ -72,7 +72,7 @@ namespace InaCors.Tests
         static void TypeText(DataFormView form, string name, string text) => EditorRenderer.Get(Editor(form, name)).Type(text);
 
         [Fact]
-        public void E12_GeneratesItemsGroupsAndEditorsFromDataObject()
+        public void GeneratesItemsGroupsAndEditorsFromDataObject()
         {
             var generated = new List<string>();
             var form = new DataFormView();
@@ -96,7 +96,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E13_ValidatesAndCommitsThroughEditors()
+        public void ValidatesAndCommitsThroughEditors()
         {
             var person = new Person();
             var form = new DataFormView { DataObject = person };

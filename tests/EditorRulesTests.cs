@@ -10,7 +10,7 @@ using Xunit;
 
 namespace InaCors.Tests
 {
-    // The rules E4-E6 rest on: NumericEditManager's parsing and limits, the combo box's pending selection,
+    // The rules the numeric, combo box and auto-complete editors rest on: NumericEditManager's parsing and limits, the combo box's pending selection,
     // the filter modes, and AsyncItemsSourceProvider's threshold, delay and cancellation.
     [Collection("Editors")]
     public class EditorRulesTests

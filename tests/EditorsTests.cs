@@ -17,7 +17,7 @@ namespace InaCors.Tests
     [CollectionDefinition("Editors", DisableParallelization = true)]
     public class EditorsCollection { }
 
-    // Jobs E1-E11 and E14: each editor as an app uses it, with EditorRenderer playing the platform.
+    // Each editor as an app uses it, with EditorRenderer playing the platform.
     [Collection("Editors")]
     public class EditorsTests
     {
@@ -38,7 +38,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E1_TextEdit_TypesCompletesClicksIconsAndSelects()
+        public void TextEdit_TypesCompletesClicksIconsAndSelects()
         {
             var edit = new TextEdit { Prefix = "Rp", Suffix = "kg", DisplayFormat = "[{0}]" };
             var r = EditorRenderer.Get(edit);
@@ -74,7 +74,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E2_PasswordEdit_LimitsInputAndCompletes()
+        public void PasswordEdit_LimitsInputAndCompletes()
         {
             var edit = new PasswordEdit { MaxCharacterCount = 4, MaxCharacterCountOverflowMode = OverflowMode.LimitInput };
             int completed = 0;
@@ -86,7 +86,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E3_MultilineEdit_KeepsLinesAndReturnsNewLine()
+        public void MultilineEdit_KeepsLinesAndReturnsNewLine()
         {
             var edit = new MultilineEdit();
             string changed = null;
@@ -97,7 +97,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E4_NumericEdit_TypedTextLimitsStepsFormatAndNull()
+        public void NumericEdit_TypedTextLimitsStepsFormatAndNull()
         {
             var edit = new NumericEdit { MinValue = 0, MaxValue = 100, StepValue = 5, AllowLooping = false, DisplayFormat = "0.00", AllowNullValue = true };
             var r = EditorRenderer.Get(edit);
@@ -122,7 +122,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E5_ComboBoxEdit_KeepsSelectionInStepAndFilters()
+        public void ComboBoxEdit_KeepsSelectionInStepAndFilters()
         {
             var edit = new ComboBoxEdit { DisplayMember = "Name", ValueMember = "Code", SelectedValue = 3 };
             var r = EditorRenderer.Get(edit);
@@ -149,7 +149,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E6_AutoCompleteEdit_ProvidersSuggestAndReportReasons()
+        public void AutoCompleteEdit_ProvidersSuggestAndReportReasons()
         {
             var edit = new AutoCompleteEdit { ItemsSourceProvider = new FilteredItemsSourceProvider { SuggestionsSource = new[] { "Bali", "Bandung", "Jakarta" } } };
             var r = EditorRenderer.Get(edit);
@@ -173,7 +173,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E7_DateEdit_PicksWithinLimitsAndFormats()
+        public void DateEdit_PicksWithinLimitsAndFormats()
         {
             var edit = new DateEdit { MinDate = new DateTime(2020, 1, 1), MaxDate = new DateTime(2020, 12, 31), DisplayFormat = "yyyy-MM-dd" };
             var r = EditorRenderer.Get(edit);
@@ -193,7 +193,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E8_TimeEdit_Shows12Or24HoursAndKeepsTimeSpan()
+        public void TimeEdit_Shows12Or24HoursAndKeepsTimeSpan()
         {
             var edit = new TimeEdit { TimeFormatMode = TimeFormatMode.HourFormat12 };
             var r = EditorRenderer.Get(edit);
@@ -210,7 +210,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E9_CheckEdit_TapsThroughCheckedUncheckedIndeterminate()
+        public void CheckEdit_TapsThroughCheckedUncheckedIndeterminate()
         {
             var edit = new CheckEdit { AllowIndeterminateInput = true };
             var states = new List<bool?>();
@@ -226,7 +226,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E10_SimpleButton_PressReleaseClickAndCommandCanExecute()
+        public void SimpleButton_PressReleaseClickAndCommandCanExecute()
         {
             bool canExecute = false;
             var log = new List<string>();
@@ -246,7 +246,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E11_ThemeNameSwitchesEveryStyleAlreadyMade()
+        public void ThemeNameSwitchesEveryStyleAlreadyMade()
         {
             try
             {
@@ -279,7 +279,7 @@ namespace InaCors.Tests
         }
 
         [Fact]
-        public void E14_Helpers_FormatNumbersConvertDatesAndTimes()
+        public void Helpers_FormatNumbersConvertDatesAndTimes()
         {
             Assert.Equal("12.35", NumericEditFormatter.GetDisplayText(12.345m, 2, null));
             Assert.Equal("1,234.5 kg", NumericEditFormatter.GetDisplayText(1234.5m, "#,##0.0 kg"));
